@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class AdsReward
+{
+    public int id;
+    public int rewardID;
+    public int rewardMinCount;
+    public int rewardMaxCount;
+    public float weight;
+}

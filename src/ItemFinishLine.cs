@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ItemFinishLine : Item
+{
+    public override void RaceItemGet(RacePlayer racePlayer)
+    {
+        racePlayer.RaceFinish();
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * On entering idle, sets IdleStatus to 0 or 1 at random, because the int overload of Random.Range
+ * excludes its upper bound.
+ */
+using UnityEngine;
+
+public class PlayerIdle : StateMachineBehaviour
+{
+    private readonly int idleStatus_Hash = Animator.StringToHash("IdleStatus");
+    public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        int random_status = Random.Range(0, 2);
+        animator.SetInteger(idleStatus_Hash, random_status);
+    }
+}
