@@ -17,7 +17,7 @@ public partial class GameManager {
         LoadingPercent = 0;
         //进入场景启动Loading界面
         SwitchWrapper(GuiFrameID.LoadingFrameWrapper);
-        patternCtrl = PatternController.Instance;
+        patternCtrl = TrackController.Instance;
     }
 
     /// <summary>

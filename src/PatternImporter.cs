@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DorviRix;
 
-[RequireComponent(typeof(PatternController))]
+[RequireComponent(typeof(TrackController))]
 public class PatternImporter : MyMonoBehaviour
 {
 	[Header("样式导入")]

@@ -1,0 +1,96 @@
+/*
+ * The base of every UI page. InitGui maps the name of each object under the page, inactive ones
+ * included, to that object (the first one wins when names repeat), hands the map to OnStart and
+ * then to OnShowTextAndImage, and routes every Button click, Toggle change (on and off) and
+ * Dropdown choice under the page to OnButtonClick, OnToggleClick and OnDropdownClick. A control is
+ * hooked only once however often InitGui runs. Subclasses set id to their page's GuiFrameID.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public abstract class GuiFrameWrapper : MonoBehaviour
+{
+    public GuiFrameID id;
+
+    // Controls already routed to this page, so a second InitGui adds no second listener.
+    private HashSet<Component> hookedControls = new HashSet<Component>();
+
+    protected void InitGui()
+    {
+        Dictionary<string, GameObject> gameObjectDict = new Dictionary<string, GameObject>();
+        AddChildren(transform, gameObjectDict);
+
+        OnStart(gameObjectDict);
+        OnShowTextAndImage(gameObjectDict);
+
+        HookControls();
+    }
+
+    // Depth first, in hierarchy order, so the first of several objects with one name is kept.
+    private static void AddChildren(Transform parent, Dictionary<string, GameObject> gameObjectDict)
+    {
+        for (int i = 0; i < parent.childCount; i++)
+        {
+            Transform child = parent.GetChild(i);
+            if (!gameObjectDict.ContainsKey(child.name))
+            {
+                gameObjectDict.Add(child.name, child.gameObject);
+            }
+            AddChildren(child, gameObjectDict);
+        }
+    }
+
+    private void HookControls()
+    {
+        Button[] buttons = GetComponentsInChildren<Button>(true);
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            Button btn = buttons[i];
+            if (hookedControls.Add(btn))
+            {
+                btn.onClick.AddListener(() => OnButtonClick(btn));
+            }
+        }
+
+        Toggle[] toggles = GetComponentsInChildren<Toggle>(true);
+        for (int i = 0; i < toggles.Length; i++)
+        {
+            Toggle tgl = toggles[i];
+            if (hookedControls.Add(tgl))
+            {
+                tgl.onValueChanged.AddListener((bool isOn) => OnToggleClick(tgl));
+            }
+        }
+
+        Dropdown[] dropdowns = GetComponentsInChildren<Dropdown>(true);
+        for (int i = 0; i < dropdowns.Length; i++)
+        {
+            Dropdown dpd = dropdowns[i];
+            if (hookedControls.Add(dpd))
+            {
+                dpd.onValueChanged.AddListener((int index) => OnDropdownClick(dpd));
+            }
+        }
+    }
+
+    protected virtual void OnStart(Dictionary<string, GameObject> gameObjectDict)
+    {
+    }
+
+    protected virtual void OnShowTextAndImage(Dictionary<string, GameObject> gameObjectDict)
+    {
+    }
+
+    protected virtual void OnButtonClick(Button btn)
+    {
+    }
+
+    protected virtual void OnToggleClick(Toggle tgl)
+    {
+    }
+
+    protected virtual void OnDropdownClick(Dropdown dpd)
+    {
+    }
+}

@@ -1,0 +1,76 @@
+/*
+ * Test helpers: one server stand-in for the whole run (on a free port, its data in a temporary
+ * file, reached through the proxy setting as in the README's start) and a game booted in-process
+ * as the host boots it, with its PlayerPrefs in a fresh temporary file.
+ */
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using RunnerHost;
+using RunnerServer;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Runner.Tests
+{
+    public static class Server
+    {
+        static ServerHost host;
+        static readonly string dataFile = Path.Combine(Path.GetTempPath(), $"runner-test-{Guid.NewGuid():N}.json");
+        public static int Port { get; private set; }
+
+        public static void Start()
+        {
+            if (host != null) return;
+            host = ServerHost.Start(Port, dataFile);
+            if (Port == 0)
+            {
+                Port = host.Port;
+                Environment.SetEnvironmentVariable("http_proxy", $"http://127.0.0.1:{Port}");
+            }
+        }
+
+        public static void Stop()
+        {
+            host?.Stop();
+            host = null;
+        }
+    }
+
+    /// <summary>A game booted as the README's start boots it, played with the host's commands.</summary>
+    public class Game
+    {
+        public readonly GameHost Host = new GameHost(realTime: false);
+
+        public Game(bool freshPrefs = true)
+        {
+            Server.Start();
+            if (freshPrefs) Environment.SetEnvironmentVariable("RUNNER_PREFS", Path.Combine(Path.GetTempPath(), $"runner-prefs-{Guid.NewGuid():N}.json"));
+            Host.Boot();
+        }
+
+        public string Do(params string[] commands)
+        {
+            string output = "";
+            foreach (string c in commands) output += Host.Do(c);
+            return output;
+        }
+
+        public string Screen() => Host.Screen();
+
+        /// <summary>Steps frames until the screen shows the text, or fails after the given seconds of game time.</summary>
+        public string WaitFor(string text, float seconds = 20)
+        {
+            for (float t = 0; t < seconds; t += 0.1f)
+            {
+                string s = Screen();
+                if (s.Contains(text)) return s;
+                Host.Wait(0.1f);
+            }
+            throw new Xunit.Sdk.XunitException($"'{text}' never showed; the screen:\n{Screen()}");
+        }
+    }
+}
