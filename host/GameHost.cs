@@ -24,14 +24,14 @@ namespace RunnerHost
 
         public GameHost(bool realTime) { this.realTime = realTime; }
 
-        /// <summary>Loads SceneLogin and runs the first frames.</summary>
+        /// <summary>Loads SceneLogin and runs the frames until the login screen is up.</summary>
         public void Boot()
         {
             Engine.Reset();
             SceneManager.ScenesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Scenes");
             ViewLoader.FindType(typeof(GameManager).FullName);
             SceneManager.LoadNow("SceneLogin");
-            Frames(2);
+            Wait(0.5f);
         }
 
         public void Shutdown() => PlayerPrefs.Save();
@@ -166,6 +166,14 @@ namespace RunnerHost
             Frames(1);
         }
 
+        /// <summary>Whether the main camera leaves out the layer of the object's canvas (the park's price tags outside build mode).</summary>
+        static bool Culled(GameObject g)
+        {
+            Canvas c = g.GetComponentInParent<Canvas>();
+            Camera cam = Camera.main;
+            return c != null && cam != null && c.gameObject.layer > 0 && (cam.cullingMask & (1 << c.gameObject.layer)) == 0;
+        }
+
         /// <summary>What the screen shows: the pages, each active text, then the buttons that can be tapped.</summary>
         public string Screen()
         {
@@ -176,10 +184,14 @@ namespace RunnerHost
                 root.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name.Replace("(Clone)", "")).ToList();
             pages.AddRange(objects.Where(g => g.GetComponent<UIRace>() != null).Select(g => g.name));
             sb.AppendLine("page: " + string.Join(" + ", pages));
+            objects.RemoveAll(Culled);
             foreach (GameObject g in objects)
             {
                 Text t = g.GetComponent<Text>();
-                if (t != null && t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine($"{g.name}: {t.text.Replace("\n", " ")}");
+                string shown = t != null && t.enabled ? t.text
+                    : g.GetComponent<InputField>() is InputField f ? f.text
+                    : g.GetComponent<Dropdown>() is Dropdown d && d.value < d.options.Count ? d.options[d.value].text : null;
+                if (!string.IsNullOrEmpty(shown)) sb.AppendLine($"{g.name}: {shown.Replace("\n", " ")}");
             }
             var buttons = new List<string>();
             foreach (GameObject g in objects)

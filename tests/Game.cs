@@ -22,10 +22,10 @@ namespace Runner.Tests
         static readonly string dataFile = Path.Combine(Path.GetTempPath(), $"runner-test-{Guid.NewGuid():N}.json");
         public static int Port { get; private set; }
 
-        public static void Start()
+        public static void Start(string version = "1.0.0")
         {
             if (host != null) return;
-            host = ServerHost.Start(Port, dataFile);
+            host = ServerHost.Start(Port, dataFile, version);
             if (Port == 0)
             {
                 Port = host.Port;
@@ -47,7 +47,7 @@ namespace Runner.Tests
 
         public Game(bool freshPrefs = true)
         {
-            Server.Start();
+            if (Server.Port == 0) Server.Start();
             if (freshPrefs) Environment.SetEnvironmentVariable("RUNNER_PREFS", Path.Combine(Path.GetTempPath(), $"runner-prefs-{Guid.NewGuid():N}.json"));
             Host.Boot();
         }
@@ -60,6 +60,24 @@ namespace Runner.Tests
         }
 
         public string Screen() => Host.Screen();
+
+        /// <summary>J01 as a player plays it: consent, log in, a new id, and on to the main screen; returns the id.</summary>
+        public string RegisterAndLogin()
+        {
+            Do("tap Toggle", "tap LoginBtn");
+            string id = Value(WaitFor("RegisterSuccess_Text: "), "RegisterSuccess_Text");
+            Do("tap RegisterSuccessBtn");
+            WaitFor("GoldCount_Text: ");
+            return id;
+        }
+
+        /// <summary>The text a screen shows for that name.</summary>
+        public static string Value(string screen, string name)
+        {
+            foreach (string line in screen.Split('\n'))
+                if (line.StartsWith(name + ": ")) return line.Substring(name.Length + 2).Trim();
+            return null;
+        }
 
         /// <summary>Steps frames until the screen shows the text, or fails after the given seconds of game time.</summary>
         public string WaitFor(string text, float seconds = 20)

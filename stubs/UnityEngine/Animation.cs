@@ -79,22 +79,18 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         readonly int shortHash, fullHash;
-        readonly float time, clipLength, stateSpeed;
-        readonly bool looping;
+        readonly float time, clipLength;
 
-        internal AnimatorStateInfo(AnimatorModel.State s, float normalizedTime, float speed)
+        internal AnimatorStateInfo(AnimatorModel.State s, float normalizedTime)
         {
             shortHash = s.shortHash; fullHash = s.fullHash;
-            time = normalizedTime; clipLength = s.length; stateSpeed = speed; looping = s.loop;
+            time = normalizedTime; clipLength = s.length;
         }
 
         public float normalizedTime => time;
         public float length => clipLength;
-        public float speed => stateSpeed;
-        public bool loop => looping;
         public int shortNameHash => shortHash;
         public int fullPathHash => fullHash;
-        public int nameHash => fullHash;
         /// <summary>Whether the state is named so (its short name or its full path, "Base Layer.Run").</summary>
         public bool IsName(string name)
         {
@@ -382,6 +378,12 @@ namespace UnityEngine
         void Set(int id, float value)
         {
             values[id] = value;
+            Wake();
+        }
+
+        /// <summary>Outside the animator's own work: starts it if need be and takes the transitions that hold.</summary>
+        void Wake()
+        {
             if (busy || !Active) return;
             busy = true;
             try { if (Init()) Settle(); }
@@ -411,12 +413,11 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            if (Active) Init();
+            Wake();
             if (layers == null || layerIndex < 0 || layerIndex >= layers.Length || layers[layerIndex].state == null) return default(AnimatorStateInfo);
             return Info(layers[layerIndex]);
         }
         public bool IsInTransition(int layerIndex) => false;
-        public int layerCount => Model() != null ? model.layerCount : 0;
 
         bool Active => !IsDestroyed && go.live && !go.isAsset && isActiveAndEnabled;
 
@@ -482,7 +483,7 @@ namespace UnityEngine
             finally { if (outer) busy = false; }
         }
 
-        AnimatorStateInfo Info(Layer l) => new AnimatorStateInfo(l.state, l.time, StateSpeed(l.state));
+        AnimatorStateInfo Info(Layer l) => new AnimatorStateInfo(l.state, l.time);
 
         float StateSpeed(AnimatorModel.State s) => s.speedParam != 0 ? Get(s.speedParam) : s.speed;
 
@@ -619,7 +620,6 @@ namespace UnityEngine
 
         public bool isPlaying => playing != null;
         public bool IsPlaying(string name) => playing == name;
-        public bool Play() { playing = playing ?? ""; return true; }
         public bool Play(string animation) { playing = animation; return true; }
         public void Stop() { playing = null; }
         public void Stop(string name) { if (playing == name) playing = null; }

@@ -540,10 +540,16 @@ namespace UnityEngine
             delayedDestroy.RemoveAll(kv => Object.IsNull(kv.Key));
         }
 
-        /// <summary>Clears the whole game: every object, coroutine, invoke and pending scene; time starts over.</summary>
+        /// <summary>Clears the whole game as a new process would start it: every object (without OnDisable or
+        /// OnDestroy, as at the end of a process), coroutine, invoke and pending scene; time starts over.</summary>
         public static void Reset()
         {
-            DestroyScene(true);
+            foreach (GameObject g in live.ToArray())
+            {
+                foreach (Component c in g.components) Kill(c);
+                g.destroyed = true;
+            }
+            live.Clear(); behaviours.Clear();
             running.Clear(); invokes.Clear(); pendingDestroy.Clear(); delayedDestroy.Clear(); markedForDestroy.Clear();
             exceptions.Clear();
             Time.Reset();

@@ -3,14 +3,18 @@
  * (the bounds of a box, sphere, capsule or character controller, through the transform's rotation
  * and scale). There is no simulation; what the game relies on is:
  * - CharacterController.Move moves the transform and stops it on the track's floor, y = 0
- *   (the transform's own y); isGrounded is true while it rests there.
+ *   (the transform's own y); isGrounded is true while it rests there. Its box is a capsule along y
+ *   around center (a height under 2 * radius counts as 2 * radius, as the engine does).
  * - Trigger events, checked each frame after Update (an Engine frame hook): when an active, enabled
  *   collider's bounds first meet those of an active, enabled trigger collider, OnTriggerEnter(other)
  *   is sent to both objects' MonoBehaviours (and, as the engine does for compound colliders, to the
  *   object of the collider's Rigidbody when that is a parent). At least one side must be "moving":
- *   a CharacterController, or a collider with a Rigidbody on its object or a parent. Only moving
- *   colliders are tested against the others; a CharacterController is tested with the box swept
- *   by its Move calls since the last check, so a fast mover does not jump over a thin trigger.
+ *   a CharacterController, or a collider with a Rigidbody on its object or a parent (so a trigger
+ *   child of the player, such as a magnet, needs a kinematic Rigidbody of its own: one on the
+ *   player would pass the child's events to the player's scripts too; colliders of one Rigidbody
+ *   don't meet each other). Only moving colliders are tested against the others (a few thousand
+ *   colliders cost about a millisecond a frame). A CharacterController is tested with the box
+ *   swept by its Move calls since the last check, so a fast mover does not jump a thin trigger.
  *   Pairs set with Physics.IgnoreCollision are skipped. A pair fires again only after it has
  *   stopped overlapping (or one side was inactive or disabled) for a frame.
  * - Physics.OverlapSphere, Physics.IgnoreCollision and Collider.Raycast against the bounds.
@@ -186,7 +190,6 @@ namespace UnityEngine
         public float height { get => heightField; set => heightField = value; }
         public bool isGrounded => grounded;
         public Vector3 velocity => lastVelocity;
-        public CollisionFlags collisionFlags => grounded ? CollisionFlags.Below : CollisionFlags.None;
 
         internal override Bounds WorldBox(Affine m) => m.Box(centerField, Physics.CapsuleExtents(radiusField, heightField, 1));
 
@@ -249,8 +252,6 @@ namespace UnityEngine
             if (ignore) ignored.Add(Key(collider1, collider2));
             else ignored.Remove(Key(collider1, collider2));
         }
-        public static bool GetIgnoreCollision(Collider collider1, Collider collider2) =>
-            collider1 != null && collider2 != null && ignored.Contains(Key(collider1, collider2));
 
         /// <summary>The active, enabled colliders (triggers too) whose bounds meet the sphere.</summary>
         public static Collider[] OverlapSphere(Vector3 position, float radius) => OverlapSphere(position, radius, -1);
@@ -385,11 +386,12 @@ namespace UnityEngine
 
         static void Send(Collider self, Collider other)
         {
-            if (self == null || other == null) return;
+            // A callback may have hidden or destroyed either side meanwhile; hidden objects get no message.
+            if (self == null || other == null || !self.gameObject.activeInHierarchy) return;
             GameObject go = self.gameObject;
             go.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
             Rigidbody rb = self.attachedRigidbody;
-            if (rb != null && rb.gameObject != go && !rb.IsDestroyed)
+            if (rb != null && rb.gameObject != go && rb.gameObject.activeInHierarchy)
                 rb.gameObject.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
         }
     }

@@ -17,8 +17,7 @@ namespace UnityEngine
         Rect rectField = new Rect(0, 0, 1, 1);
         float fieldOfViewField = 60f;
         float depthField;
-        float nearClipPlaneField = 0.3f;
-        float farClipPlaneField = 1000f;
+        const float nearClipPlane = 0.3f;
 
         public Camera() { lock (cameras) cameras.Add(this); }
 
@@ -43,8 +42,6 @@ namespace UnityEngine
         public Rect rect { get => rectField; set => rectField = value; }
         public float fieldOfView { get => fieldOfViewField; set => fieldOfViewField = value; }
         public float depth { get => depthField; set => depthField = value; }
-        public float nearClipPlane { get => nearClipPlaneField; set => nearClipPlaneField = value; }
-        public float farClipPlane { get => farClipPlaneField; set => farClipPlaneField = value; }
 
         /// <summary>A ray from the camera through a screen point (pixels, origin bottom left), starting on the near plane.</summary>
         public Ray ScreenPointToRay(Vector3 position)
@@ -56,7 +53,7 @@ namespace UnityEngine
             var local = new Vector3(nx * tan * (w / h), ny * tan, 1f);
             Transform t = transform;
             Vector3 dir = t.rotation * local;
-            return new Ray(t.position + dir * nearClipPlaneField, dir);
+            return new Ray(t.position + dir * nearClipPlane, dir);
         }
     }
 
@@ -87,7 +84,6 @@ namespace UnityEngine
         public float GetFloat(string name) => floats.TryGetValue(name, out float f) ? f : 0f;
         public void SetInt(string name, int value) => floats[name] = value;
         public int GetInt(string name) => (int)GetFloat(name);
-        public bool HasProperty(string name) => floats.ContainsKey(name) || colors.ContainsKey(name);
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
         public void DisableKeyword(string keyword) => keywords.Remove(keyword);
         public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
