@@ -48,6 +48,7 @@ namespace Runner.Tests
         public Game(bool freshPrefs = true)
         {
             if (Server.Port == 0) Server.Start();
+            Debug.output = TextWriter.Null;
             if (freshPrefs) Environment.SetEnvironmentVariable("RUNNER_PREFS", Path.Combine(Path.GetTempPath(), $"runner-prefs-{Guid.NewGuid():N}.json"));
             Host.Boot();
         }
