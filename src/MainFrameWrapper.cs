@@ -467,7 +467,7 @@ public class
 
         // 领取今日任务完成奖励，需要完成所有任务
         missionCompleteReward.gameObject.SetActive(!GameManager.Instance.TodayMissionCompleteReward && rate < 1);
-        missionCompleteRewardReceived.SetActive(rate >= 1);
+        missionCompleteRewardReceived.SetActive(rate >= 1 && !GameManager.Instance.TodayMissionCompleteReward);
 
         missionCompleteRedPoint.SetActive(rate >= 1 && !GameManager.Instance.TodayMissionCompleteReward);
         missionCompleteRewardReceivedText.SetActive(rate >= 1 && GameManager.Instance.TodayMissionCompleteReward);
