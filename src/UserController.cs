@@ -222,10 +222,11 @@ public class UserController
         HttpManager.Post<string>(saveURL, form, (str) =>
         {
             Debug.Log("网络数据存储成功");
+            GameManager.Instance.ShowSaveFailWrapper(false);
         }, (int errcode, string errData) =>
         {
             {
-                SavaNetData(data);
+                GameManager.Instance.ShowSaveFailWrapper(true);
             }
         }, 10);
     }
