@@ -80,7 +80,7 @@ namespace Runner.Tests
             game.Do("tap SwitchBtn", "pick SwitchUserDropdown 1");
             Assert.Equal(first, Game.Value(game.Screen(), "SwitchUserIDInputField"));
             game.Do("tap SwitchLoginBtn");
-            game.WaitFor("page: MainFrameWrapper");
+            game.WaitFor("GoldCount_Text: ");
             Assert.Equal(first, Game.Value(game.Do("tap SetupImg", "screen"), "UserID_Text"));
             Assert.StartsWith(first + "|", PlayerPrefs.GetString("UserID"));
         }
@@ -90,7 +90,7 @@ namespace Runner.Tests
         {
             var game = new Game();
             game.Do("tap Toggle", "tap EnterGame");
-            game.WaitFor("page: MainFrameWrapper");
+            game.WaitFor("GoldCount_Text: ");
             Assert.StartsWith("local-", Game.Value(game.Do("tap SetupImg", "screen"), "UserID_Text"));
         }
 
