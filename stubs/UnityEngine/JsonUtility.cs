@@ -2,7 +2,8 @@
  * Stand-in for the engine's JsonUtility, with its rules: only fields are serialized (public ones and
  * [SerializeField] ones, not properties), nested classes, private and generic ones included, lists
  * and arrays, enums as ints; a class without a parameterless constructor is made without running one;
- * FromJson of null or "" gives null and malformed JSON throws ArgumentException.
+ * FromJson of null or "" gives null, a value of the wrong type for its field is skipped, and malformed
+ * JSON throws ArgumentException.
  */
 using System;
 using System.Collections.Generic;
@@ -52,6 +53,8 @@ namespace UnityEngine
             ObjectCreationHandling = ObjectCreationHandling.Replace,
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
             Culture = System.Globalization.CultureInfo.InvariantCulture,
+            // A value of the wrong type for its field is skipped, as the engine does; malformed JSON still throws.
+            Error = (sender, e) => { if (e.ErrorContext.Member != null && !(e.ErrorContext.Error is JsonReaderException)) e.ErrorContext.Handled = true; },
         };
 
         public static string ToJson(object obj) => ToJson(obj, false);

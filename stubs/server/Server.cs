@@ -130,7 +130,10 @@ namespace RunnerServer
                         body = Reply(0, "ok");
                     }
                     else
-                        body = JsonSerializer.Serialize(new { err = 0, data = store.Best(race, 2) }, Store.Json);
+                    {
+                        var best = store.Best(race, 2);
+                        body = best.Count == 0 ? Reply(1, "no record") : JsonSerializer.Serialize(new { err = 0, data = best }, Store.Json);
+                    }
                     break;
                 }
                 default:
