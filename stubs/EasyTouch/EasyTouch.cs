@@ -47,6 +47,13 @@ namespace HedgehogTeam.EasyTouch
         static readonly List<Action> steps = new List<Action>();
         static bool hooked;
 
+        /// <summary>Drops the handlers and the gesture in play (Engine.Reset: the world they belonged to is gone).</summary>
+        internal static void Reset()
+        {
+            On_TouchStart = null; On_Swipe = null; On_TouchStart2Fingers = null; On_TouchUp2Fingers = null;
+            steps.Clear();
+        }
+
         /// <summary>Whether a simulated gesture is still being played.</summary>
         public static bool IsSimulating => steps.Count > 0;
 

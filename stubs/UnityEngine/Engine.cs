@@ -555,6 +555,7 @@ namespace UnityEngine
             Time.Reset();
             SceneManagement.SceneManager.Reset();
             Input.Reset();
+            HedgehogTeam.EasyTouch.EasyTouch.Reset();
         }
     }
 
