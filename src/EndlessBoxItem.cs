@@ -36,6 +36,7 @@ public class EndlessBoxItem : GuiItem
         endlessBox = box;
         boxIndex = index;
         showFastOpenBoxTip = fastOpen;
+        StopAllCoroutines();
 
         gameObject.SetActive(endlessBox.status != EndlessBoxStatus.Unavailable);
         if (endlessBox.status == EndlessBoxStatus.Unavailable)

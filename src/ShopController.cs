@@ -462,7 +462,7 @@ public class ShopController : IStoreListener
         EndlessBox endlessBox = endlessBoxList.list.Find(x => x.status == EndlessBoxStatus.CanReceive);
         if (endlessBox != null)
         {
-            endlessBox.status = EndlessBoxStatus.Unavailable;
+            endlessBox.status = EndlessBoxStatus.Lock;
             for (int i = 0; i < endlessBoxList.list.Count; i++)
             {
                 if (endlessBoxList.list[i].status != EndlessBoxStatus.Lock)
