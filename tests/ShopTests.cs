@@ -247,6 +247,7 @@ namespace Runner.Tests
             Assert.Null(Toast(game));
             Assert.Equal("page: ShopFrameWrapper", game.Screen().Split('\n')[0]);
 
+            // No shop path shows a one-button dialog; one shown by the game's own call closes and runs nothing.
             bool confirmed = false, cancelled = false;
             GameManager.Instance.ShowCommonTip("Text_00100", true, () => confirmed = true, () => cancelled = true);
             game.Do("tap SingleConfirmBtn");
