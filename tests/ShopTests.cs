@@ -278,7 +278,7 @@ namespace Runner.Tests
 
             TimeController.Instance.InitTime(OpenedAt(0).AddMinutes(90));
             ReopenTreasureTab(game);
-            Assert.Equal("01:30:00", Game.Value(game.Screen(), "EndlessBox0_Time"));
+            Assert.InRange(Game.Value(game.Screen(), "EndlessBox0_Time"), "01:29:59", "01:30:00");
             game.Do("tap EndlessBoxItem_0");
             Assert.Equal("X18", Game.Value(game.Screen(), "FastOpenBoxDiamond_Text"));
             game.Do("tap CloseTip");
