@@ -3,9 +3,10 @@
  * the Gesture they carry, and the QuickDrag, QuickPinch and QuickSwipe components. No device is read
  * here: the host (or a test) calls EasyTouch.SimulateSwipe, SimulateDrag or SimulatePinch, and the
  * gesture is played as a finger would, one step a frame from Engine.frameHooks: the touch start, the
- * moves (MoveFrames frames), then the touch end. A drag drives every active, enabled QuickDrag
- * (onDragStart, its target moved with the finger on the ground plane, onDrag, onDragEnd); a pinch
- * every active, enabled QuickPinch (onPinchAction).
+ * moves (MoveFrames frames), then the touch end; the finger stays on the screen. A drag drives every
+ * active, enabled QuickDrag whose collider is under the finger where it starts (onDragStart, its
+ * target moved with the finger on the ground plane, onDrag, onDragEnd); a pinch every active,
+ * enabled QuickPinch (onPinchAction).
  */
 using System;
 using System.Collections.Generic;
@@ -73,7 +74,7 @@ namespace HedgehogTeam.EasyTouch
                 {
                     if (first)
                     {
-                        drags = UnityEngine.Object.FindObjectsOfType<QuickDrag>();
+                        drags = Array.FindAll(UnityEngine.Object.FindObjectsOfType<QuickDrag>(), d => Picked(d, finger.position));
                         Gesture start = finger.Make(EvtType.On_DragStart, Vector2.zero);
                         foreach (QuickDrag d in drags) if (Usable(d)) d.onDragStart.Invoke(start);
                     }
@@ -108,18 +109,28 @@ namespace HedgehogTeam.EasyTouch
         /// <summary>Where a simulated finger is; it starts in the middle of the screen.</summary>
         class Finger
         {
-            Vector2 position = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            internal Vector2 position = new Vector2(Screen.width / 2f, Screen.height / 2f);
             internal Vector2 lastDelta;
 
             internal Gesture Make(EvtType type, Vector2 delta)
             {
-                position += delta;
+                // A finger stays on the screen.
+                Vector2 to = new Vector2(Mathf.Clamp(position.x + delta.x, 0, Screen.width), Mathf.Clamp(position.y + delta.y, 0, Screen.height));
+                delta = to - position;
+                position = to;
                 if (delta != Vector2.zero) lastDelta = delta;
                 return new Gesture { type = type, position = position, deltaPosition = delta };
             }
         }
 
         static bool Usable(Behaviour b) => b != null && b.isActiveAndEnabled;
+
+        // A drag starts only on an object whose collider is under the finger, as EasyTouch picks it.
+        static bool Picked(QuickDrag d, Vector2 at)
+        {
+            Collider c = d.GetComponent<Collider>();
+            return c != null && Camera.main != null && c.Raycast(Camera.main.ScreenPointToRay(at), out RaycastHit hit, float.MaxValue);
+        }
 
         static void Queue(Action step)
         {
