@@ -1229,7 +1229,7 @@ public partial class GameManager : MonoBehaviour {
             if(park == 0 && i >= 0 && i < 5) {
                 totalLevel += allFunLevel[i];
             }
-            if (park == 1 && i >= 5 && i < 10) {
+            if ((park == 1 && i >= 5 && i < 10) || (park == 2 && i >= 10 && i < 15)) {
                 totalLevel += allFunLevel[i];
             } 
         }
@@ -1237,7 +1237,7 @@ public partial class GameManager : MonoBehaviour {
             if (park == 0 && i >= 0 && i < 3) {
                 totalLevel += allFoodLevel[i];
             }
-            if (park == 1 && i >= 3 && i < 6) {
+            if ((park == 1 && i >= 3 && i < 6) || (park == 2 && i >= 6 && i < 9)) {
                 totalLevel += allFoodLevel[i];
             }
         }
