@@ -595,6 +595,7 @@ public class UserController
     {
         set
         {
+            userInfo.goldCoefficient = value;
             GameManager.Instance.SaveRecord(null);
         }
 
