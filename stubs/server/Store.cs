@@ -65,13 +65,21 @@ namespace RunnerServer
                 return uid != null && d.Users.TryGetValue(uid, out var data) ? data ?? "" : null;
         }
 
+        // Saves may arrive out of order; the one with the highest checkID (the client counts its saves) is kept.
         public void Save(string uid, string data)
         {
             lock (gate)
             {
+                if (d.Users.TryGetValue(uid, out var old) && CheckId(old) > CheckId(data)) return;
                 d.Users[uid] = data ?? "";
                 Write();
             }
+        }
+
+        static long CheckId(string data)
+        {
+            try { return JsonDocument.Parse(data).RootElement.GetProperty("checkID").GetInt64(); }
+            catch (Exception) { return -1; }
         }
 
         public void AddRecord(int race, string uid, string data, string frames, string pubtime)
