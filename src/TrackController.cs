@@ -151,6 +151,7 @@ public class TrackController : MyMonoBehaviour, ITrack {
     }
 
     public void OnReset() {
+        ResetTrack();
     }
 
     public void SwitchGoldStatus(bool isDouble) {
