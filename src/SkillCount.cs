@@ -95,7 +95,7 @@ public class SkillCount : MonoBehaviour
 
     private void InitIcon()
     {
-        skillCountIcon_Text.gameObject.SetActive(clip == ItemClipID.ClipInvincibleDistance || clip == ItemClipID.ClipDoubleScore);
+        skillCountIcon_Text.gameObject.SetActive(clip == ItemClipID.ClipInvincibleDistance || clip == ItemClipID.ClipDoubleScore || clip == ItemClipID.ClipDoubleGold);
         switch (clip)
         {
             case ItemClipID.ClipInvincibleDistance:
