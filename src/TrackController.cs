@@ -143,7 +143,7 @@ public class TrackController : MyMonoBehaviour, ITrack {
             UpdateTrackSectionLoop(i);
         }
 
-        nextIndex = trackSections.Count - 1;
+        nextIndex = trackSections.Count;
     }
 
     public int GetCurItemIndex() {
