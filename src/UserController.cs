@@ -594,6 +594,7 @@ public class UserController
     {
         set
         {
+            userInfo.goldCoefficient = value;
             GameManager.Instance.SaveRecord(null);
         }
 
