@@ -59,14 +59,19 @@ namespace Runner.Tests
             }
         }
 
-        /// <summary>Steers to the next item of the kind and runs until it is taken.</summary>
+        /// <summary>Steers to the next item of the kind and runs until one is taken.</summary>
         static void TakeNext<T>(Game game) where T : Item
         {
-            T item = null;
             Until(game, () => Player.transform.position.z > 0.5f);
-            Until(game, () => (item = Ahead<T>(6)) != null, 40);
-            Steer(game, item.transform.position.x);
-            Until(game, () => !item.gameObject.activeInHierarchy);
+            for (int tries = 0; tries < 5; tries++)
+            {
+                T item = null;
+                Until(game, () => (item = Ahead<T>(14)) != null, 60);
+                Steer(game, item.transform.position.x);
+                Until(game, () => item == null || !item.gameObject.activeInHierarchy || item.transform.position.z < Player.transform.position.z - 1, 60);
+                if (item != null && !item.gameObject.activeInHierarchy) return;
+            }
+            throw new Xunit.Sdk.XunitException("never took a " + typeof(T).Name);
         }
 
         [Fact]
@@ -231,6 +236,126 @@ namespace Runner.Tests
             Assert.Equal((2 * gold).ToString(), Game.Value(s, "GoldCount_Text"));
             Assert.Equal(score.ToString(), Game.Value(s, "HighScore_Text02"));
             Assert.Empty(Engine.exceptions);
+        }
+
+        [Fact]
+        public void TrackStaysAheadAndIsRecycledBehindAsTheRunGoesOn()
+        {
+            var game = StartRun(() => Gm.SetTotalPropCount(0, 1), "tap InvincibleToggle");
+            while (Player.transform.position.z < 350)
+            {
+                game.Do("wait 1");
+                float[] z = Sections(), p = { Player.transform.position.z };
+                Assert.Equal(z.Length, z.Distinct().Count());
+                Assert.True(z[0] <= p[0] + 1 && z[z.Length - 1] >= p[0] + 128, $"sections {string.Join(",", z)} runner {p[0]}");
+            }
+        }
+
+        [Fact]
+        public void SpeedRisesWithDistanceFrom8To15()
+        {
+            var game = StartRun();
+            Until(game, () => Player.transform.position.z > 0.5f);
+            Assert.Equal(8f, Gm.speed);
+            Gm.distance = 125;
+            game.Do("wait 0.1");
+            Assert.Equal(8.5f, Gm.speed);
+            Gm.distance = 490;
+            game.Do("wait 0.1");
+            Assert.Equal(10f, Gm.speed);
+            Gm.distance = 5000;
+            game.Do("wait 0.1");
+            Assert.Equal(15f, Gm.speed);
+        }
+
+        [Fact]
+        public void JumpOrRollPastObstaclesAndASideHitDizziesFirst()
+        {
+            var game = StartRun();
+            Until(game, () => Player.transform.position.z > 0.5f);
+            // The section after the first starts with the city's first pattern, as after a theme door.
+            TrackController.Instance.SwitchTrackTheme(0);
+            Player.transform.position = new Vector3(0, 0, 70);
+            game.Do("wait 0.1");
+            Assert.True(Gm.life > 0, "died at " + Player.transform.position + " items " + string.Join(";", UnityEngine.Object.FindObjectsOfType<Item>().Where(i => Math.Abs(i.transform.position.z - Player.transform.position.z) < 3).Select(i => i.name + i.transform.position + i.gameObject.activeInHierarchy)));
+            Until(game, () => Player.transform.position.z > 64 + 22 - 4);
+            game.Do("swipe up");
+            Until(game, () => Player.transform.position.z > 64 + 23);
+            Assert.Equal(1f, Gm.life);
+            game.Do("swipe left");
+            Until(game, () => Player.transform.position.z > 64 + 34 - 2);
+            game.Do("swipe down");
+            Until(game, () => Player.transform.position.z > 64 + 35);
+            Assert.Equal(1f, Gm.life);
+            game.Do("swipe right");
+            Until(game, () => Player.transform.position.z > 64 + 43);
+            Assert.Equal(1f, Gm.life);
+            game.Do("swipe right", "wait 0.2");
+            Assert.Equal(1, Player.touchTimes);
+            Assert.Equal(1f, Gm.life);
+            Assert.Equal(0f, Player.transform.position.x, 0);
+            Assert.NotNull(RunnerHost.GameHost.Find("DizzyEffect"));
+            game.Do("swipe right");
+            Assert.Equal(0f, Gm.life);
+            game.WaitFor("RevivalBuyBtn");
+        }
+
+        [Fact]
+        public void RevivalPriceDoublesUpTo500AndTheBarRunningOutEndsTheRun()
+        {
+            var game = StartRun(() => Gm.TotalDiamond = 2000);
+            int paid = 0;
+            foreach (int price in new[] { 10, 20, 40, 80, 160, 320, 500, 500 })
+            {
+                game.WaitFor("RevivalDiamond_Text: X" + price, 40);
+                game.Do("tap RevivalBuyBtn");
+                paid += price;
+                Assert.Equal(2000 - paid, Gm.TotalDiamond);
+            }
+            game.WaitFor("RevivalBuyBtn", 40);
+            game.Do("wait 5.2");
+            game.WaitFor("page: ResultFrameWrapper", 1);
+        }
+
+        [Fact]
+        public void ResultAddsParkAndBoosterBonusesAndSavesToServer()
+        {
+            var game = StartRun(() => { Gm.ScoreCoefficient = 10; Gm.GoldCoefficient = 20; Gm.TotalGold = 200; }, "tap GoldToggle");
+            Until(game, () => Player.transform.position.z > 0.5f);
+            Gm.score = 200;
+            Gm.gold = 40;
+            game.Do("tap GiveUpBtn", "tap GiveUpConfirmBtn");
+            string s = game.WaitFor("page: ResultFrameWrapper");
+            Assert.Equal("220", Game.Value(s, "ResultScore"));
+            Assert.Equal("+10%", Game.Value(s, "ResultScoreCoefficient_Text"));
+            Assert.Equal("50", Game.Value(s, "ResultGold"));
+            Assert.Equal("+25%", Game.Value(s, "ResultGoldCoefficient_Text"));
+            Assert.Equal(50, Gm.TotalGold);
+            game.Do("wait 0.5");
+
+            var again = new Game(freshPrefs: false);
+            again.Do("tap Toggle", "tap LoginBtn");
+            s = again.WaitFor("HighScore_Text02: 220");
+            Assert.Equal("50", Game.Value(s, "GoldCount_Text"));
+            Assert.Equal("+20%", Game.Value(s, "GoldCoefficient_Text"));
+        }
+
+        [Fact]
+        public void TreasureBoxDropsOnlyFromRunsOf400mOrMoreOnAGoodRoll()
+        {
+            var game = StartRun();
+            foreach ((float distance, int seed, bool box) in new[] { (399f, LuckySeed, false), (450f, UnluckySeed, false), (450f, LuckySeed, true) })
+            {
+                game.WaitFor("RevivalBuyBtn", 30);
+                Gm.distance = distance;
+                UnityEngine.Random.InitState(seed);
+                game.Do("tap CloseRevivalTip");
+                string s = game.WaitFor("page: ResultFrameWrapper");
+                Assert.Equal(box, Gm.IsTreasureBox);
+                Assert.Equal(box, s.Contains("ResultTreasureBoxTitle: You won a run chest!"));
+                game.Do("tap RestartBtn");
+            }
+            Assert.Equal(EndlessBoxStatus.CanOpen, Gm.PlayerEndlessBoxList.list[0].status);
         }
 
         /// <summary>Where the track's sections start, in order.</summary>
