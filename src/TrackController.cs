@@ -143,7 +143,7 @@ public class TrackController : MyMonoBehaviour, ITrack {
             UpdateTrackSectionLoop(i);
         }
 
-        nextIndex = trackSections.Count - 1;
+        nextIndex = trackSections.Count;
     }
 
     public int GetCurItemIndex() {
@@ -151,6 +151,7 @@ public class TrackController : MyMonoBehaviour, ITrack {
     }
 
     public void OnReset() {
+        ResetTrack();
     }
 
     public void SwitchGoldStatus(bool isDouble) {
