@@ -179,6 +179,7 @@ public class PetController
     /// <param name="curInfoList">보유 펫 정보 리스트</param>
     public void InitPetData(List<CurPetInfo> curInfoList)
     {
+        InitPetBaseData();
         if (curInfoList == null) return;
 
         for(int i=0;i<curInfoList.Count; i++)
