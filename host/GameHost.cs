@@ -166,12 +166,12 @@ namespace RunnerHost
             Frames(1);
         }
 
-        /// <summary>Whether the main camera leaves out the layer of the object's canvas (the park's price tags outside build mode).</summary>
+        /// <summary>Whether the main camera leaves out the layer of the object's canvas (the park's price tags outside build mode), or is off.</summary>
         static bool Culled(GameObject g)
         {
             Canvas c = g.GetComponentInParent<Canvas>();
             Camera cam = Camera.main;
-            return c != null && cam != null && c.gameObject.layer > 0 && (cam.cullingMask & (1 << c.gameObject.layer)) == 0;
+            return c != null && c.gameObject.layer > 0 && (cam == null || (cam.cullingMask & (1 << c.gameObject.layer)) == 0);
         }
 
         /// <summary>What the screen shows: the pages, each active text, then the buttons that can be tapped.</summary>
