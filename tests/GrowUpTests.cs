@@ -159,6 +159,13 @@ namespace Runner.Tests
             Assert.Contains("page: FittingRoomFrameWrapper", game.Screen());
             game.Do("tap CloseFittingRoom", "wait 1");
 
+            game.Do("tap PlaygroundImgBg");
+            game.WaitFor("page: PlaygroundFrameWrapper");
+            game.Do("tap GrowUpImg", "wait 1");
+            Assert.Contains("page: FittingRoomFrameWrapper", game.Screen());
+            game.Do("tap CloseFittingRoom", "wait 1");
+            Assert.Contains("page: MainFrameWrapper", game.Screen());
+
             game.Do("tap GrowUpImg", "wait 1", "tap GrowUpEquipBtn03", "wait 1");
             string screen = game.WaitFor("page: FittingRoomFrameWrapper");
             Assert.Contains("FittingRoomToggle03[x]", screen);
@@ -222,13 +229,14 @@ namespace Runner.Tests
             game.Do("tap FittingRoomBuyAllEquipTipCancelBtn");
             Assert.DoesNotContain("FittingRoomBuyAllEquipTipConfirmBtn", game.Screen());
 
-            // Short of diamonds: nothing is bought and the shop opens on its diamond tab.
+            // Short of diamonds: nothing is bought and the shop opens over the room on its diamond tab.
             ShopFrameWrapper.shopType = -1;
             game.Do("tap FittingRoomBuyAllEquipBtn", "tap FittingRoomBuyAllEquipTipConfirmBtn");
+            Assert.Contains("page: FittingRoomFrameWrapper + ShopFrameWrapper", game.Screen());
             Assert.Equal(0, ShopFrameWrapper.shopType);
             Assert.Equal(1500, GameManager.Instance.TotalGold);
             Assert.False(GameManager.Instance.GetEquipInfo(101).unlock);
-            Engine.exceptions.Clear(); // the shop's views are not there yet
+            game.Do("tap CloseShop");
 
             GameManager.Instance.TotalDiamond = 250;
             game.Do("tap FittingRoomBuyAllEquipTipConfirmBtn");
@@ -422,13 +430,17 @@ namespace Runner.Tests
             Assert.DoesNotContain("GrowUpPetFreeLotteryBtn", screen);
             Assert.Null(Live("RedPoint"));
 
-            GameManager.Instance.TotalDiamond = 100;
+            GameManager.Instance.TotalDiamond = 150;
             game.Do("tap GrowUpPetPayLotteryBtn", "wait 0.5");
-            Assert.Equal(40, GameManager.Instance.TotalDiamond);
+            Assert.Equal(90, GameManager.Instance.TotalDiamond);
             Assert.Matches(@"^You got (Bolt|Mochi|Pip) Shard x(8|10)!$", Game.Value(game.Screen(), "GrowUpPetLotteryResult_Text"));
+            int shards = PetShards();
+            game.Do("tap RebuyBtn", "wait 0.5");
+            Assert.Equal(30, GameManager.Instance.TotalDiamond);
+            Assert.EndsWith("x" + (PetShards() - shards) + "!", Game.Value(game.Screen(), "GrowUpPetLotteryResult_Text"));
             game.Do("tap RebuyBtn");
             Assert.Equal("Not enough diamonds.", Toast(game));
-            Assert.Equal(40, GameManager.Instance.TotalDiamond);
+            Assert.Equal(30, GameManager.Instance.TotalDiamond);
             game.Do("tap GrowUpPetLotteryBackBtn");
             Assert.Empty(Engine.exceptions);
         }
