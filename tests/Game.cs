@@ -80,13 +80,19 @@ namespace Runner.Tests
             return null;
         }
 
-        /// <summary>Steps frames until the screen shows the text, or fails after the given seconds of game time.</summary>
+        /// <summary>Steps frames until the screen shows the text, or fails after the given seconds of game time.
+        /// A page that just showed gets one more frame, for its Start (which fills and hooks it).</summary>
         public string WaitFor(string text, float seconds = 20)
         {
             for (float t = 0; t < seconds; t += 0.1f)
             {
                 string s = Screen();
-                if (s.Contains(text)) return s;
+                if (s.Contains(text))
+                {
+                    Host.Frames(1);
+                    string next = Screen();
+                    return next.Contains(text) ? next : s;
+                }
                 Host.Wait(0.1f);
             }
             throw new Xunit.Sdk.XunitException($"'{text}' never showed; the screen:\n{Screen()}");
