@@ -62,6 +62,24 @@ namespace Runner.Tests
 
         public string Screen() => Host.Screen();
 
+        /// <summary>A new game with a new player on the main screen.</summary>
+        public static Game LoggedIn()
+        {
+            var game = new Game();
+            game.RegisterAndLogin();
+            return game;
+        }
+
+        /// <summary>Steps frames until done holds, or fails after the given seconds of game time.</summary>
+        public void Until(Func<bool> done, float seconds = 20)
+        {
+            for (float t = 0; !done(); t += GameHost.FrameTime)
+            {
+                if (t > seconds) throw new Xunit.Sdk.XunitException("timed out; the screen:\n" + Screen());
+                Host.Frames(1);
+            }
+        }
+
         /// <summary>J01 as a player plays it: consent, log in, a new id, and on to the main screen; returns the id.</summary>
         public string RegisterAndLogin()
         {

@@ -11,9 +11,7 @@ namespace Runner.Tests
         static Game LoggedIn()
         {
             FittingRoomFrameWrapper.equipType = 0; // the first slot, as on a fresh start of the game
-            var game = new Game();
-            game.RegisterAndLogin();
-            return game;
+            return Game.LoggedIn();
         }
 
         static GameObject Live(string name) => RunnerHost.GameHost.Find(name);

@@ -18,13 +18,6 @@ namespace Runner.Tests
     {
         static GameManager GM => GameManager.Instance;
 
-        static Game LoggedIn()
-        {
-            var game = new Game();
-            game.RegisterAndLogin();
-            return game;
-        }
-
         /// <summary>Moves the game's clock on by a day.</summary>
         static void NextDay(Game game)
         {
@@ -95,7 +88,7 @@ namespace Runner.Tests
         [Fact]
         public void SettingsShowIdAndVersionSwitchSoundKeptAfterRestartAndOpenTheVideo()
         {
-            var game = LoggedIn();
+            var game = Game.LoggedIn();
             string screen = game.Do("tap SetupImg", "screen");
             Assert.Equal(GM.UserID, Game.Value(screen, "UserID_Text"));
             Assert.Equal(Application.version, Game.Value(screen, "CurrentVersion_Text"));
@@ -125,7 +118,7 @@ namespace Runner.Tests
         [Fact]
         public void DailyMissionsListProgressClaimOneClaimAllAndTheBonus()
         {
-            var game = LoggedIn();
+            var game = Game.LoggedIn();
             string screen = game.Do("tap MissionImgBg", "screen");
             Assert.Equal("0%", Game.Value(screen, "MissionCompleteCount"));
             Assert.Equal(4, MissionRows().Count);
@@ -165,7 +158,7 @@ namespace Runner.Tests
         [Fact]
         public void MissionsCountWhatThePlayerDoesAndStartOverTheNextDay()
         {
-            var game = LoggedIn();
+            var game = Game.LoggedIn();
             var seen = new HashSet<int>();
             for (int day = 0; day < 40 && seen.Count < 8; day++)
             {
@@ -195,7 +188,7 @@ namespace Runner.Tests
         [Fact]
         public void AllDoneBonusIsPaidOnceADay()
         {
-            var game = LoggedIn();
+            var game = Game.LoggedIn();
             DoEveryMission();
             game.Do("tap MissionImgBg");
             Assert.Null(Shown("MissionCompleteRewardReceived"));
@@ -220,24 +213,24 @@ namespace Runner.Tests
         [Fact]
         public void MissionGoButtonsLeadToPrepareTheTreasureTabAndBuildMode()
         {
-            var game = LoggedIn();
+            var game = Game.LoggedIn();
             Tap(game, Under<Button>(MissionRowOnSomeDay(game, 0), "MissionItemBtn").gameObject);
             AssertSwitchedTo(game, "PrepareFrameWrapper");
 
-            game = LoggedIn();
+            game = Game.LoggedIn();
             ShopFrameWrapper.shopType = 0;
             Tap(game, Under<Button>(MissionRowOnSomeDay(game, 5), "MissionItemBtn").gameObject);
             Assert.Equal(3, ShopFrameWrapper.shopType);
             AssertSwitchedTo(game, "ShopFrameWrapper");
 
-            game = LoggedIn();
+            game = Game.LoggedIn();
             Tap(game, Under<Button>(MissionRowOnSomeDay(game, 6), "MissionItemBtn").gameObject);
             Assert.True(GM.isInFunGround);
             Assert.True(GuiController.Instance.CurWrapper.GetComponent<Mask>().enabled);
             game.Do("wait 1.5");
             AssertSwitchedTo(game, "PlaygroundFrameWrapper");
 
-            game = LoggedIn();
+            game = Game.LoggedIn();
             Assert.False(Under<Button>(MissionRowOnSomeDay(game, 8), "MissionItemBtn").gameObject.activeSelf);
         }
 
@@ -245,7 +238,7 @@ namespace Runner.Tests
         [Fact]
         public void SignInPaysTodaysRewardOnce()
         {
-            var game = LoggedIn();
+            var game = Game.LoggedIn();
             Assert.NotNull(Shown("WelfareRedPoint"));
             string screen = game.Do("tap WelfareImgBg", "screen");
             for (int day = 1; day <= 7; day++) Assert.Contains("SignInDay_Text: Day " + day, screen);
@@ -266,7 +259,7 @@ namespace Runner.Tests
         [Fact]
         public void SignInIsOnceADayAndTheNextDayPaysTheNextCard()
         {
-            var game = LoggedIn();
+            var game = Game.LoggedIn();
             game.Do("tap WelfareImgBg", "tap SignInBtn", "wait 1", "tap CloseReward");
             Assert.Equal("SignInBtn does not take that\n", game.Do("tap SignInBtn"));
             Assert.False(GM.CanSignIn);
@@ -285,7 +278,7 @@ namespace Runner.Tests
         [Fact]
         public void MonthCardUnpaidShowsTheFailureAndCreditsNothing()
         {
-            var game = LoggedIn();
+            var game = Game.LoggedIn();
             string screen = game.Do("tap WelfareImgBg", "tap WelfareToggle_Month", "screen");
             Assert.Contains("MonthCard_Text: Buy a Month Card", screen);
             Tap(game, Shown("MonthCardBuyBtn"));
@@ -300,7 +293,7 @@ namespace Runner.Tests
         [Fact]
         public void MonthCardPaidCreditsDiamondsAndPaysTheDailyDiamondsOnceADayFromTheNextDay()
         {
-            var game = LoggedIn();
+            var game = Game.LoggedIn();
             game.Do("tap WelfareImgBg", "tap WelfareToggle_Month");
             AndroidBridge.Paid = true;
             try
@@ -335,7 +328,7 @@ namespace Runner.Tests
         [Fact]
         public void AdRewardPaysAWeightedRewardAfterTheAd()
         {
-            var game = LoggedIn();
+            var game = Game.LoggedIn();
             Assert.NotNull(Shown("AdvRedPoint"));
             game.Do("tap AdvImgBg");
             Assert.True(Advertisement.isShowing);
@@ -355,7 +348,7 @@ namespace Runner.Tests
         [Fact]
         public void AdsStopAfterEightADayAndComeBackTheNextDay()
         {
-            var game = LoggedIn();
+            var game = Game.LoggedIn();
             for (int i = 0; i < 8; i++)
             {
                 game.Do("tap AdvImgBg");

@@ -49,13 +49,8 @@ namespace Runner.Tests
             return game;
         }
 
-        static void WaitRacing(Game game) => Until(game, () => RaceController.Instance.isRacing);
+        static void WaitRacing(Game game) => game.Until(() => RaceController.Instance.isRacing);
 
-        static void Until(Game game, Func<bool> done, float seconds = 20)
-        {
-            for (float t = 0; t < seconds && !done(); t += 0.1f) game.Host.Wait(0.1f);
-            Assert.True(done());
-        }
 
         static string Inputs(string record) => record.Substring(record.IndexOf("\"inputs\""));
 
@@ -73,9 +68,9 @@ namespace Runner.Tests
             game.WaitFor("page: UIRace");
             // The racers line up, then the count runs down from 3 before the timer starts.
             game.WaitFor("Name: Runner");
-            Until(game, () => GameHost.Find("CountDown3") != null);
+            game.Until(() => GameHost.Find("CountDown3") != null);
             Assert.False(RaceController.Instance.isRacing);
-            Until(game, () => GameHost.Find("CountDown0") != null);
+            game.Until(() => GameHost.Find("CountDown0") != null);
             // No record on the server yet: the ghosts replay the track's own records.
             var own = RaceController.Instance.curRaceTrackRes.data.Select(Inputs).OrderBy(s => s);
             Assert.Equal(own, Ghosts().Select(g => Inputs(g.SaveData())).OrderBy(s => s));

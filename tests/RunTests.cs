@@ -30,16 +30,7 @@ namespace Runner.Tests
             return game;
         }
 
-        static void Until(Game game, Func<bool> done, float seconds = 20)
-        {
-            for (float t = 0; !done(); t += GameHostFrame)
-            {
-                if (t > seconds) throw new Xunit.Sdk.XunitException("timed out; the screen:\n" + game.Screen());
-                game.Host.Frames(1);
-            }
-        }
 
-        const float GameHostFrame = RunnerHost.GameHost.FrameTime;
 
         /// <summary>The nearest active item of the kind at least `gap` metres ahead of the runner.</summary>
         static T Ahead<T>(float gap, Func<T, bool> which = null) where T : Component =>
@@ -62,13 +53,13 @@ namespace Runner.Tests
         /// <summary>Steers to the next item of the kind and runs until one is taken.</summary>
         static void TakeNext<T>(Game game) where T : Item
         {
-            Until(game, () => Player.transform.position.z > 0.5f);
+            game.Until(() => Player.transform.position.z > 0.5f);
             for (int tries = 0; tries < 5; tries++)
             {
                 T item = null;
-                Until(game, () => (item = Ahead<T>(14)) != null, 60);
+                game.Until(() => (item = Ahead<T>(14)) != null, 60);
                 Steer(game, item.transform.position.x);
-                Until(game, () => item == null || !item.gameObject.activeInHierarchy || item.transform.position.z < Player.transform.position.z - 1, 60);
+                game.Until(() => item == null || !item.gameObject.activeInHierarchy || item.transform.position.z < Player.transform.position.z - 1, 60);
                 if (item != null && !item.gameObject.activeInHierarchy) return;
             }
             throw new Xunit.Sdk.XunitException("never took a " + typeof(T).Name);
@@ -119,15 +110,15 @@ namespace Runner.Tests
             Assert.Equal(5, Gm.PropGoldCoefficient);
             Assert.Equal(0, Gm.TotalGold);
 
-            Until(game, () => Player.transform.position.z > 1);
+            game.Until(() => Player.transform.position.z > 1);
             game.Do("swipe left", "wait 0.3");
             Assert.Equal(-1.8f, Player.transform.position.x, 1);
             game.Do("swipe right", "swipe up");
-            Until(game, () => Player.transform.position.y > 1);
-            Until(game, () => Player.CharacterController.isGrounded);
+            game.Until(() => Player.transform.position.y > 1);
+            game.Until(() => Player.CharacterController.isGrounded);
             game.Do("swipe down");
             Assert.True(Player.isRoll);
-            Until(game, () => !Player.isRoll);
+            game.Until(() => !Player.isRoll);
             Assert.Equal(0f, Player.transform.position.x, 1);
 
             game.WaitFor("New high score!");
@@ -147,8 +138,8 @@ namespace Runner.Tests
             Assert.NotNull(Player.transform.Find("Cloud(Clone)"));
             gold = Gm.gold;
             Steer(game, 0);
-            Until(game, () => Player.transform.position.y > 4);
-            Until(game, () => !Player.isFly);
+            game.Until(() => Player.transform.position.y > 4);
+            game.Until(() => !Player.isFly);
             Assert.True(Gm.gold > gold + 3);
             Assert.True(Gm.isPlaying && Gm.life > 0);
             Assert.Empty(Engine.exceptions);
@@ -158,7 +149,7 @@ namespace Runner.Tests
         public void GiveUpFreezesResumesAndEndsWithoutBox()
         {
             var game = StartRun();
-            Until(game, () => Player.transform.position.z > 2);
+            game.Until(() => Player.transform.position.z > 2);
             game.Do("tap GiveUpBtn");
             Assert.Equal(0f, Time.timeScale);
             float d = Gm.distance;
@@ -255,7 +246,7 @@ namespace Runner.Tests
         public void SpeedRisesWithDistanceFrom8To15()
         {
             var game = StartRun();
-            Until(game, () => Player.transform.position.z > 0.5f);
+            game.Until(() => Player.transform.position.z > 0.5f);
             Assert.Equal(8f, Gm.speed);
             Gm.distance = 125;
             game.Do("wait 0.1");
@@ -272,23 +263,23 @@ namespace Runner.Tests
         public void JumpOrRollPastObstaclesAndASideHitDizziesFirst()
         {
             var game = StartRun();
-            Until(game, () => Player.transform.position.z > 0.5f);
+            game.Until(() => Player.transform.position.z > 0.5f);
             // The section after the first starts with the city's first pattern, as after a theme door.
             TrackController.Instance.SwitchTrackTheme(0);
             Player.transform.position = new Vector3(0, 0, 70);
             game.Do("wait 0.1");
             Assert.True(Gm.life > 0, "died at " + Player.transform.position + " items " + string.Join(";", UnityEngine.Object.FindObjectsOfType<Item>().Where(i => Math.Abs(i.transform.position.z - Player.transform.position.z) < 3).Select(i => i.name + i.transform.position + i.gameObject.activeInHierarchy)));
-            Until(game, () => Player.transform.position.z > 64 + 22 - 4);
+            game.Until(() => Player.transform.position.z > 64 + 22 - 4);
             game.Do("swipe up");
-            Until(game, () => Player.transform.position.z > 64 + 23);
+            game.Until(() => Player.transform.position.z > 64 + 23);
             Assert.Equal(1f, Gm.life);
             game.Do("swipe left");
-            Until(game, () => Player.transform.position.z > 64 + 34 - 2);
+            game.Until(() => Player.transform.position.z > 64 + 34 - 2);
             game.Do("swipe down");
-            Until(game, () => Player.transform.position.z > 64 + 35);
+            game.Until(() => Player.transform.position.z > 64 + 35);
             Assert.Equal(1f, Gm.life);
             game.Do("swipe right");
-            Until(game, () => Player.transform.position.z > 64 + 43);
+            game.Until(() => Player.transform.position.z > 64 + 43);
             Assert.Equal(1f, Gm.life);
             game.Do("swipe right", "wait 0.2");
             Assert.Equal(1, Player.touchTimes);
@@ -321,7 +312,7 @@ namespace Runner.Tests
         public void ResultAddsParkAndBoosterBonusesAndSavesToServer()
         {
             var game = StartRun(() => { Gm.ScoreCoefficient = 10; Gm.GoldCoefficient = 20; Gm.TotalGold = 200; }, "tap GoldToggle");
-            Until(game, () => Player.transform.position.z > 0.5f);
+            game.Until(() => Player.transform.position.z > 0.5f);
             Gm.score = 200;
             Gm.gold = 40;
             game.Do("tap GiveUpBtn", "tap GiveUpConfirmBtn");
