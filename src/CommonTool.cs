@@ -163,6 +163,21 @@ public static class CommonTool
     }
 
     // The object itself, then everything under it, depth first in hierarchy order.
+    // Every object under root (not root itself) by name, inactive ones included; the first in
+    // hierarchy order wins when names repeat. The UI bases build their lookups with it.
+    public static Dictionary<string, GameObject> GetChildrenByName(GameObject root)
+    {
+        Dictionary<string, GameObject> dict = new Dictionary<string, GameObject>();
+        foreach (GameObject go in Walk(root))
+        {
+            if (go != root && !dict.ContainsKey(go.name))
+            {
+                dict.Add(go.name, go);
+            }
+        }
+        return dict;
+    }
+
     private static IEnumerable<GameObject> Walk(GameObject root)
     {
         if (root == null)

@@ -18,8 +18,7 @@ public abstract class GuiFrameWrapper : MonoBehaviour
 
     protected void InitGui()
     {
-        Dictionary<string, GameObject> gameObjectDict = new Dictionary<string, GameObject>();
-        AddChildren(transform, gameObjectDict);
+        Dictionary<string, GameObject> gameObjectDict = CommonTool.GetChildrenByName(gameObject);
 
         OnStart(gameObjectDict);
         OnShowTextAndImage(gameObjectDict);
@@ -27,19 +26,6 @@ public abstract class GuiFrameWrapper : MonoBehaviour
         HookControls();
     }
 
-    // Depth first, in hierarchy order, so the first of several objects with one name is kept.
-    private static void AddChildren(Transform parent, Dictionary<string, GameObject> gameObjectDict)
-    {
-        for (int i = 0; i < parent.childCount; i++)
-        {
-            Transform child = parent.GetChild(i);
-            if (!gameObjectDict.ContainsKey(child.name))
-            {
-                gameObjectDict.Add(child.name, child.gameObject);
-            }
-            AddChildren(child, gameObjectDict);
-        }
-    }
 
     private void HookControls()
     {
