@@ -26,7 +26,6 @@ public abstract class GuiFrameWrapper : MonoBehaviour
         HookControls();
     }
 
-
     private void HookControls()
     {
         Button[] buttons = GetComponentsInChildren<Button>(true);

@@ -19,7 +19,6 @@ public abstract class GuiItem : MonoBehaviour
         OnShowTextAndImage(gameObjectDict);
     }
 
-
     protected virtual void InitPrefabItem(object data)
     {
     }
