@@ -746,7 +746,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
 
         roleCamera.rect = new Rect(target.x, target.y, target.z, target.w);
 
-        if (type > 0)
+        if (type >= 0)
         {
             FittingRoomFrameWrapper.equipType = type;
         }

@@ -1,8 +1,9 @@
 /*
  * Bridges to the Android activity, which Start fetches from UnityPlayer; request methods then call
  * named Java methods on it. The result methods take a string and pass it to a stored callback. The
- * instance is set in Awake and kept across scene loads. Pay and CheckOrder share one result
- * callback, so a newer request replaces the older one's. When no activity is held, requests do
+ * instance is set in Awake and kept across scene loads. The callbacks are static, so an answer
+ * reaches the one a later instance stored. Pay and CheckOrder share one result callback, so a
+ * newer request replaces the older one's. When no activity is held, requests do
  * nothing.
  */
 using System;
@@ -11,7 +12,7 @@ using UnityEngine;
 public class SDKManager : MonoBehaviour
 {
     private static SDKManager instance;
-    private Action<string> resultAction;
+    private static Action<string> resultAction;
 
     public static SDKManager Instance
     {
@@ -108,7 +109,7 @@ public class SDKManager : MonoBehaviour
         PlayerPrefs.SetString("Pay_" + GameManager.Instance.UserID, id);
     }
 
-    Action<string> loginCallBack = null;
+    static Action<string> loginCallBack = null;
 
 
     /// <summary>

@@ -172,6 +172,8 @@ namespace Runner.Tests
             game.Do("tap GrowUpRoleSwitchBtn", "wait 1");
             Assert.Contains("FittingRoomToggle03[x]", game.WaitFor("page: FittingRoomFrameWrapper"));
             Assert.Single(GameObject.FindGameObjectsWithTag("GrowUpRole"));
+            game.Do("tap CloseFittingRoom", "wait 1", "tap GrowUpImg", "wait 1", "tap GrowUpEquipBtn01", "wait 1");
+            Assert.Contains("FittingRoomToggle01[x]", game.WaitFor("page: FittingRoomFrameWrapper"));
             Assert.Empty(Engine.exceptions);
         }
 

@@ -134,8 +134,9 @@ namespace Runner.Tests
             game.Do("tap DoubleConfirmBtn");
             game.WaitFor("page: LoginFrameWrapper");
             Assert.Single(Object.FindObjectsOfType<GameManager>());
-            game.Do("tap Toggle", "tap LoginBtn");
+            game.Do("tap Toggle", "tap EnterGame");
             game.WaitFor("page: MainFrameWrapper");
+            Assert.StartsWith("local-", Game.Value(game.Do("tap SetupImg", "screen"), "UserID_Text"));
         }
     }
 }
