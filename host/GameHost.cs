@@ -1,6 +1,8 @@
 /*
  * Runs the game in this process as the engine would: loads the first scene, steps the frames and
- * plays the host's commands as input (tap, press, type, pick, swipe, drag, pinch, key, wait, screen).
+ * plays the host's commands as input (tap, press, hold, release, type, pick, swipe, drag, pinch,
+ * key, wait, screen). Before the player reads or touches the screen, pages shown in the last frame
+ * are started, as the engine starts them before they can be touched.
  * In real time each frame takes a thirtieth of a second; otherwise (the tests) frames run at once,
  * waiting only for HTTP requests in flight so that the game sees the server's answers in order.
  */
@@ -21,6 +23,7 @@ namespace RunnerHost
     {
         public const float FrameTime = 1f / 30f;
         readonly bool realTime;
+        GameObject held;
 
         public GameHost(bool realTime) { this.realTime = realTime; }
 
@@ -59,23 +62,34 @@ namespace RunnerHost
         {
             string[] w = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0 || w[0].StartsWith("#")) return "";
+            Engine.RunPendingStarts();
             try
             {
                 switch (w[0])
                 {
                     case "screen": return Screen();
                     case "wait": Wait(F(w[1])); return "";
-                    case "tap": return Act(w[1], go => UIInput.Tap(go) || Click3D(go));
+                    case "tap": return Act(w[1], w.Length > 2 ? w[2] : null, go => UIInput.Tap(go) || Click3D(go));
                     case "press":
-                        return Act(w[1], go =>
+                        string[] p = (w.Length > 2 ? w[2] : "0.5").Split(' ');
+                        return Act(w[1], p.Length > 1 ? p[1] : null, go =>
                         {
                             UIInput.Press(go);
-                            Wait(w.Length > 2 ? F(w[2]) : 0.5f);
+                            Wait(F(p[0]));
                             UIInput.Release(go);
                             return true;
                         });
+                    case "hold":
+                        Release();
+                        return Act(w[1], w.Length > 2 ? w[2] : null, go =>
+                        {
+                            UIInput.Press(go);
+                            held = go;
+                            return true;
+                        });
+                    case "release": Release(); Frames(2); return "";
                     case "type":
-                        return Act(w[1], go =>
+                        return Act(w[1], null, go =>
                         {
                             InputField f = go.GetComponent<InputField>();
                             if (f == null) return false;
@@ -83,7 +97,7 @@ namespace RunnerHost
                             return true;
                         });
                     case "pick":
-                        return Act(w[1], go =>
+                        return Act(w[1], null, go =>
                         {
                             Dropdown d = go.GetComponent<Dropdown>();
                             if (d == null) return false;
@@ -114,13 +128,21 @@ namespace RunnerHost
 
         static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-        string Act(string name, Func<GameObject, bool> act)
+        // Acts on the named object: the Nth of that name (from 1) in the order `screen` lists them, or the one on top.
+        string Act(string name, string nth, Func<GameObject, bool> act)
         {
-            GameObject go = Find(name);
-            if (go == null) return $"no active {name}\n";
+            GameObject go = nth == null ? Find(name) : Ordered().Where(g => g.name == name && !Culled(g)).ElementAtOrDefault(int.Parse(nth) - 1);
+            if (go == null) return $"no active {name}{(nth == null ? "" : " " + nth)}\n";
             bool taken = act(go);
             Frames(2);
             return taken ? "" : $"{name} does not take that\n";
+        }
+
+        // Lifts the finger that `hold` left on the screen.
+        void Release()
+        {
+            UIInput.Release(held);
+            held = null;
         }
 
         static bool Click3D(GameObject go)
@@ -196,8 +218,8 @@ namespace RunnerHost
             var buttons = new List<string>();
             foreach (GameObject g in objects)
             {
-                if (g.GetComponent<Button>() is Button b && b.enabled && b.interactable) buttons.Add(g.name);
-                else if (g.GetComponent<Toggle>() is Toggle tg && tg.enabled && tg.interactable) buttons.Add(g.name + (tg.isOn ? "[x]" : "[ ]"));
+                if (g.GetComponent<Button>() is Button b && b.enabled && b.interactable && !UIInput.Covered(g)) buttons.Add(g.name);
+                else if (g.GetComponent<Toggle>() is Toggle tg && tg.enabled && tg.interactable && !UIInput.Covered(g)) buttons.Add(g.name + (tg.isOn ? "[x]" : "[ ]"));
             }
             sb.AppendLine("buttons: " + string.Join(" ", buttons));
             return sb.ToString();

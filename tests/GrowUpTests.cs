@@ -134,12 +134,9 @@ namespace Runner.Tests
             Assert.True(UserController.Instance.userInfo.curEquipData.Find(x => x.equipID == 100).isEquip);
 
             // Held for half a second, the piece's tip shows until the finger lifts.
-            GameObject icon = Live("Icon_01");
-            UIInput.Press(icon);
-            game.Do("wait 0.6");
+            game.Do("hold Icon_01", "wait 0.6");
             Assert.Equal("Basic Cap", Game.Value(game.Screen(), "EquipName"));
-            UIInput.Release(icon);
-            game.Do("wait 0.1");
+            game.Do("release");
             Assert.DoesNotContain("EquipName", game.Screen());
 
             game.Do("tap FittingRoomToggle06");
@@ -236,7 +233,7 @@ namespace Runner.Tests
             Assert.Equal(0, ShopFrameWrapper.shopType);
             Assert.Equal(1500, GameManager.Instance.TotalGold);
             Assert.False(GameManager.Instance.GetEquipInfo(101).unlock);
-            game.Do("tap CloseShop");
+            game.Do("wait 0.1", "tap CloseShop"); // once the tab's switch mask is gone
 
             GameManager.Instance.TotalDiamond = 250;
             game.Do("tap FittingRoomBuyAllEquipTipConfirmBtn");

@@ -125,6 +125,7 @@ namespace Runner.Tests
             game.Do("tap FoodPriceBtn1");
             Assert.Contains("CommonTipWithBtn_Text: Not enough materials. Go to the shop?", game.Screen());
             game.Do("tap DoubleConfirmBtn");
+            Assert.DoesNotContain("FoodPriceBtn", game.WaitFor("page: ShopFrameWrapper"));
             Assert.Equal(1, ShopFrameWrapper.shopType);
             Assert.Equal(GuiFrameID.PlaygroundFrameWrapper, GameManager.Instance.GetTargetGuiFrameID());
             Assert.Equal(0, GameManager.Instance.GetFoodBuildingCurLevel(1));

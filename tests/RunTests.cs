@@ -85,7 +85,8 @@ namespace Runner.Tests
             Assert.Equal("0", Game.Value(s, "GoldCount_Text"));
             Assert.Equal("x0", Game.Value(s, "SprintPropCount_Text"));
             Assert.Contains("ScoreToggleMask", s);
-            Assert.Contains("Not enough gold.", game.Do("tap ScoreToggleMask", "screen"));
+            Assert.DoesNotContain("ScoreToggle[", s);
+            Assert.Contains("Not enough gold.", game.Do("tap ScoreToggle", "tap ScoreToggleMask", "screen"));
 
             game.Do("tap StartRunBtn");
             game.WaitFor("page: LoadingFrameWrapper");
@@ -182,6 +183,7 @@ namespace Runner.Tests
 
             s = game.WaitFor("RevivalDiamond_Text: X20", 40);
             Assert.NotNull(RunnerHost.GameHost.Find("RevivalFreeBtnMask"));
+            Assert.Equal("RevivalFreeBtn does not take that\n", game.Do("tap RevivalFreeBtn"));
             game.Do("tap RevivalBuyBtn");
             Assert.Contains("Not enough diamonds. Go to the shop?", game.Screen());
             game.Do("tap DoubleCancelBtn");

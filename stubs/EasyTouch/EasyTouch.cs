@@ -3,10 +3,10 @@
  * the Gesture they carry, and the QuickDrag, QuickPinch and QuickSwipe components. No device is read
  * here: the host (or a test) calls EasyTouch.SimulateSwipe, SimulateDrag or SimulatePinch, and the
  * gesture is played as a finger would, one step a frame from Engine.frameHooks: the touch start, the
- * moves (MoveFrames frames), then the touch end; the finger stays on the screen. A drag drives every
- * active, enabled QuickDrag whose collider is under the finger where it starts (onDragStart, its
- * target moved with the finger on the ground plane, onDrag, onDragEnd); a pinch every active,
- * enabled QuickPinch (onPinchAction).
+ * moves (MoveFrames frames), then the touch end; the finger stays on the screen. A drag starts where
+ * the draggable object is, and drives every active, enabled QuickDrag whose collider is under the
+ * finger there (onDragStart, its target moved with the finger on the ground plane, onDrag,
+ * onDragEnd); a pinch every active, enabled QuickPinch (onPinchAction).
  */
 using System;
 using System.Collections.Generic;
@@ -68,10 +68,14 @@ namespace HedgehogTeam.EasyTouch
             Queue(() => { });
         }
 
-        /// <summary>A one-finger drag by delta pixels over the draggable objects: On_TouchStart, then each QuickDrag's drag.</summary>
+        /// <summary>A one-finger drag by delta pixels over the draggable objects: On_TouchStart, then each QuickDrag's drag.
+        /// The finger goes down where the first draggable object's collider is on the screen (else in the middle).</summary>
         public static void SimulateDrag(Vector2 delta)
         {
             var finger = new Finger();
+            Collider under = Array.Find(UnityEngine.Object.FindObjectsOfType<QuickDrag>(), Usable)?.GetComponent<Collider>();
+            Vector3 at = under != null && Camera.main != null ? Camera.main.WorldToScreenPoint(under.bounds.center) : Vector3.zero;
+            if (at.z > 0) finger.position = new Vector2(Mathf.Clamp(at.x, 0, Screen.width), Mathf.Clamp(at.y, 0, Screen.height));
             QuickDrag[] drags = null;
             Queue(() => Raise(On_TouchStart, finger.Make(EvtType.On_TouchStart, Vector2.zero)));
             for (int i = 0; i < MoveFrames; i++)
@@ -113,7 +117,7 @@ namespace HedgehogTeam.EasyTouch
             Queue(() => Raise(On_TouchUp2Fingers, finger.Make(EvtType.On_TouchUp2Fingers, Vector2.zero)));
         }
 
-        /// <summary>Where a simulated finger is; it starts in the middle of the screen.</summary>
+        /// <summary>Where a simulated finger is; it starts in the middle of the screen unless put elsewhere.</summary>
         class Finger
         {
             internal Vector2 position = new Vector2(Screen.width / 2f, Screen.height / 2f);

@@ -35,7 +35,7 @@ namespace UnityEngine
 
         class InvokeEntry { public MonoBehaviour owner; public string method; public float time; public float repeat; }
 
-        internal static IEnumerable<GameObject> LiveObjects() => live.Where(g => !g.destroyed).ToArray();
+        internal static GameObject[] LiveObjects() => live.Where(g => !g.destroyed).ToArray();
 
         internal static void RegisterNew(GameObject go)
         {
@@ -331,7 +331,7 @@ namespace UnityEngine
             g.activeSelfFlag = src.activeSelfFlag;
             Transform st = src.transform, gt = g.transform;
             gt.localPosition = st.localPosition; gt.localRotation = st.localRotation; gt.localScale = st.localScale;
-            if (st is RectTransform sr && gt is RectTransform gr) { gr.sizeDelta = sr.sizeDelta; gr.pivot = sr.pivot; }
+            if (st is RectTransform sr && gt is RectTransform gr) { gr.sizeDelta = sr.sizeDelta; gr.pivot = sr.pivot; gr.anchorMin = sr.anchorMin; gr.anchorMax = sr.anchorMax; }
             map[src] = g; map[st] = gt;
             foreach (Component c in src.components)
             {
@@ -485,12 +485,7 @@ namespace UnityEngine
             Time.Advance(dt);
             SceneManagement.SceneManager.ProcessPending();
 
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-            {
-                if (mb.started || mb.IsDestroyed || !mb.awoken || !mb.isActiveAndEnabled || IsMarked(mb)) continue;
-                mb.started = true;
-                Message(mb, "Start");
-            }
+            RunPendingStarts();
             ForEachActive("FixedUpdate");
             ForEachActive("Update");
 
@@ -519,6 +514,18 @@ namespace UnityEngine
             }
             markedForDestroy.Clear();
             foreach (Action hook in endOfFrameHooks.ToArray()) hook();
+        }
+
+        /// <summary>Runs Start on each live behaviour that has not started yet (the frame does this before Update; the host
+        /// before the player reads or touches the screen, as the engine starts a new page before it can be touched).</summary>
+        public static void RunPendingStarts()
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                if (mb.started || mb.IsDestroyed || !mb.awoken || !mb.isActiveAndEnabled || IsMarked(mb)) continue;
+                mb.started = true;
+                Message(mb, "Start");
+            }
         }
 
         static void ForEachActive(string message)

@@ -1,6 +1,6 @@
 /*
- * Stand-in for the engine's rendering: Camera (Camera.main, the culling mask, the viewport rect and
- * a perspective ScreenPointToRay), renderers and materials, which hold state only (nothing is
+ * Stand-in for the engine's rendering: Camera (Camera.main, the culling mask, the viewport rect, a
+ * perspective ScreenPointToRay and WorldToScreenPoint), renderers and materials, which hold state only (nothing is
  * drawn), the skinned mesh renderer's bones, the sprite renderer's sprite, and ParticleSystem as a
  * bare component.
  */
@@ -54,6 +54,16 @@ namespace UnityEngine
             Transform t = transform;
             Vector3 dir = t.rotation * local;
             return new Ray(t.position + dir * nearClipPlane, dir);
+        }
+
+        /// <summary>Where a world point is on the screen (pixels, origin bottom left); z is its depth in front of the camera.</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            float w = Math.Max(1f, rectField.width * Screen.width), h = Math.Max(1f, rectField.height * Screen.height);
+            float tan = (float)Math.Tan(fieldOfViewField * Math.PI / 360.0);
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float nx = local.x / (local.z * tan * (w / h)), ny = local.y / (local.z * tan);
+            return new Vector3(rectField.x * Screen.width + (nx + 1f) / 2f * w, rectField.y * Screen.height + (ny + 1f) / 2f * h, local.z);
         }
     }
 

@@ -5,7 +5,8 @@
  * handler (a Button, Toggle, Dropdown or InputField is one), or failing that a click handler. A
  * release sends pointer-up to it and, if it is the named object's click handler, a click: Button
  * raises onClick and Toggle flips isOn when active and interactable. Then the pointer exits.
- * An object under an enabled CanvasGroup with blocksRaycasts off can't be reached.
+ * An object under an enabled CanvasGroup with blocksRaycasts off can't be reached, nor one that a
+ * raycast target drawn over it covers (Covered).
  */
 using System;
 using System.Collections.Generic;
@@ -82,9 +83,65 @@ namespace UnityEngine.UI
             return false;
         }
 
-        static bool Reachable(GameObject go)
+        /// <summary>Whether a raycast target drawn after the object lies over it and sends a tap elsewhere. An enabled
+        /// graphic that takes raycasts and is stretched (anchors 0,0 to 1,1) covers what its parent covers: an object
+        /// that is not stretched and what is under it (a mask over its control), or, for a screen canvas at the root,
+        /// the whole screen (a full page over the pages and the world's canvases drawn before it). As the engine's
+        /// raycast, the topmost such graphic takes the tap and hands it to its first handler up its parents.</summary>
+        public static bool Covered(GameObject go)
         {
-            if (go == null || !go.activeInHierarchy) return false;
+            GameObject[] live = Engine.LiveObjects();
+            GameObject top = null;
+            foreach (GameObject c in live.Where(Blocks))
+                if (c != go && DrawnAfter(c, go, live) && (!(Area(c) is Transform area) || go.transform.IsChildOf(area))
+                    && (top == null || DrawnAfter(c, top, live))) top = c;
+            return top != null && Handler(top) != Handler(go);
+        }
+
+        static bool Stretched(Transform t) =>
+            t is RectTransform r && r.anchorMin == Vector2.zero && r.anchorMax == Vector2.one;
+
+        static bool Blocks(GameObject c) =>
+            c.activeInHierarchy && Stretched(c.transform) && c.GetComponents<Graphic>().Any(g => g.enabled && g.raycastTarget) && TakesRaycasts(c);
+
+        // What a stretched graphic covers: its first ancestor that is not stretched, or null for the whole screen.
+        static Transform Area(GameObject c)
+        {
+            Transform t = c.transform;
+            while (Stretched(t) && t.parent != null) t = t.parent;
+            return t.parent == null && t.GetComponent<Canvas>() != null ? null : t;
+        }
+
+        // Screen canvases at the root are drawn over the world; then roots in the order they were made, each
+        // hierarchy parent first, children in order.
+        static bool DrawnAfter(GameObject a, GameObject b, GameObject[] live)
+        {
+            Transform ra = a.transform.root, rb = b.transform.root;
+            if (ra != rb)
+            {
+                bool ca = ra.GetComponent<Canvas>() != null, cb = rb.GetComponent<Canvas>() != null;
+                return ca != cb ? ca : Array.IndexOf(live, ra.gameObject) > Array.IndexOf(live, rb.gameObject);
+            }
+            List<int> pa = Path(a.transform), pb = Path(b.transform);
+            for (int i = 0; i < Math.Min(pa.Count, pb.Count); i++)
+                if (pa[i] != pb[i]) return pa[i] > pb[i];
+            return pa.Count > pb.Count;
+        }
+
+        static List<int> Path(Transform t)
+        {
+            var path = new List<int>();
+            for (; t.parent != null; t = t.parent) path.Insert(0, t.GetSiblingIndex());
+            return path;
+        }
+
+        static GameObject Handler(GameObject go) => HandlerObject<IPointerDownHandler>(go) ?? HandlerObject<IPointerClickHandler>(go);
+
+        static bool Reachable(GameObject go) => go != null && go.activeInHierarchy && TakesRaycasts(go) && !Covered(go);
+
+        // Not under an enabled CanvasGroup with blocksRaycasts off.
+        static bool TakesRaycasts(GameObject go)
+        {
             for (Transform t = go.transform; t != null; t = t.parent)
                 foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
                     if (g.enabled && !g.blocksRaycasts) return false;
