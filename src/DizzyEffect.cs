@@ -14,7 +14,7 @@ public class DizzyEffect : MonoBehaviour
 
             if (this.dizzyTime<0.5f)
             {
-                this.transform.localScale *= this.dizzyTime*2;
+                this.transform.localScale = Vector3.one * Mathf.Max(this.dizzyTime, 0f) * 2;
             }
         }
     }

@@ -31,7 +31,7 @@ public class InvincibleEffect : MonoBehaviour
             //结尾动画
             if (GameManager.Instance.PlayerCtrl.TimeInvincible < 0.5f)
             {
-                this.transform.localScale *= GameManager.Instance.PlayerCtrl.TimeInvincible * 2;
+                this.transform.localScale = Vector3.one * GameManager.Instance.PlayerCtrl.TimeInvincible * 2;
             }
         }
     }

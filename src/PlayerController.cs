@@ -505,7 +505,7 @@ public class PlayerController : MonoBehaviour
     
     public void InvincibleForDistance(float distance)
     {
-        totalDistanceInvincible = distance;
+        totalDistanceInvincible = GameManager.Instance.distance + distance;
         invincibleEffect.gameObject.SetActive(true);
         invincibleEffect.StartInvincible();
         StartCoroutine(CancelInvincibleForDistance());
@@ -540,7 +540,7 @@ public class PlayerController : MonoBehaviour
                 invincibleEffect.gameObject.SetActive(true);
                 invincibleEffect.StartInvincible();
             }
-            StartCoroutine(CancelInvincibleForTime());
+            StartCoroutine("CancelInvincibleForTime");
         }
     }
 
@@ -559,7 +559,7 @@ public class PlayerController : MonoBehaviour
 
     public void StopInvincible()
     {
-        StopCoroutine(CancelInvincibleForTime());
+        StopCoroutine("CancelInvincibleForTime");
         TimeInvincible = 0f;
         invincibleEffect.gameObject.SetActive(false);
     }
@@ -578,6 +578,10 @@ public class PlayerController : MonoBehaviour
         GameManager.Instance.ShowHighGold(true);
         StartCoroutine("CancelFly");
         ChangePlayerStatus(AniStatus.FlyStart);
+        if (cloudAniamtor)
+        {
+            Destroy(cloudAniamtor.gameObject);
+        }
         GameObject instanceClound = Instantiate(Resources.Load("Pattern/Cloud"), transform) as GameObject;
         cloudAniamtor = instanceClound.GetComponent<Animator>();   
         isFly = true;
@@ -692,7 +696,7 @@ public class PlayerController : MonoBehaviour
             TimeDoubleGold -= 1.0f * Time.deltaTime;
             yield return 0;
         }
-        doubleEffect.gameObject.SetActive(false);
+        doubleEffect.gameObject.SetActive(TimeDoubleScore > 0);
         GameManager.Instance.SwitchGoldStatus(false);
     }
 
@@ -719,7 +723,7 @@ public class PlayerController : MonoBehaviour
             TimeDoubleScore -= 1.0f * Time.deltaTime;
             yield return 0;
         }
-        doubleEffect.gameObject.SetActive(false);
+        doubleEffect.gameObject.SetActive(TimeDoubleGold > 0);
         GameManager.Instance.SwitchScoreStatus(false);
     }
 
@@ -765,7 +769,7 @@ public class PlayerController : MonoBehaviour
         dizzyEffect.gameObject.SetActive(true);
         dizzyEffect.StartDizzy(time);
         timeTouch = time;
-        StartCoroutine(RetrieveTouchTimes());
+        StartCoroutine("RetrieveTouchTimes");
     }
 
     private IEnumerator RetrieveTouchTimes()
@@ -785,7 +789,7 @@ public class PlayerController : MonoBehaviour
     public void CancelTouch()
     {
         dizzyEffect.gameObject.SetActive(false);
-        StopCoroutine(RetrieveTouchTimes());
+        StopCoroutine("RetrieveTouchTimes");
     }
 
     public void StartMoveHorizontal(string name)

@@ -148,7 +148,7 @@ public class RacePlayer : MonoBehaviour
 
     public void SpeedUp(float time)
     {
-        ChangeSpeedState(SpeedState.SpeedUp, setting.changeSpeedTime);
+        ChangeSpeedState(SpeedState.SpeedUp, time);
     }
     public void SpeedNormal()
     {
@@ -445,7 +445,7 @@ public class RacePlayer : MonoBehaviour
                 tempSprintEnergy = 0;
                 if (isPlayer && RaceController.Instance.OnEnergyReset != null)
                 {
-                    RaceController.Instance.OnEnergyReset(tempSprintEnergy);
+                    RaceController.Instance.OnEnergyReset(sprintEnergy);
                 }
                 sprintEffect.SetActive(false);
 

@@ -71,7 +71,7 @@ public class RunFrameWrapper : GuiFrameWrapper
     {
         get
         {
-            float speed = GameManager.Instance.speed;
+            float speed = speedTmep;
             if (speed >= 8 && speed <= 10)
             {
                 return 120f;
@@ -167,7 +167,11 @@ public class RunFrameWrapper : GuiFrameWrapper
                     return;
                 }  
 
-                speedTmep = starterSpeed + speedAdd * ((int)(GameManager.Instance.distance / SpeedAddEveryDistance));
+                speedTmep = starterSpeed;
+                for (float d = SpeedAddEveryDistance; d <= GameManager.Instance.distance && speedTmep < speedMax; d += SpeedAddEveryDistance)
+                {
+                    speedTmep += speedAdd;
+                }
 
                 if (speedTmep > speedMax)
                 {

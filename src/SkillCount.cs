@@ -80,9 +80,11 @@ public class SkillCount : MonoBehaviour
     IEnumerator StartCountDistance()
     {
         float distace = totalDistance;
+        float lastDistance = GameManager.Instance.distance;
         while (totalDistance > 0)
         {
-            totalDistance = distace - GameManager.Instance.distance;
+            totalDistance -= GameManager.Instance.distance - lastDistance;
+            lastDistance = GameManager.Instance.distance;
             rate = totalDistance / distace;
             skillCountBar.fillAmount = rate;
             yield return null;

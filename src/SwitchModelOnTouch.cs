@@ -50,6 +50,7 @@ public class SwitchModelOnTouch : MonoBehaviour
                 case TouchPhase.Began:
                     //记录起始点坐标
                     startPos = touch.position;
+                    direction = Vector2.zero;
                     activeInput = false;
                     break;
                 case TouchPhase.Moved:

@@ -99,6 +99,10 @@ public class TrackController : MyMonoBehaviour, ITrack {
             TrackSection trackSection = Instantiate<TrackSection>(trackTemplate, base.transform);
             this.trackSections.Add(trackSection);
         }
+        while (this.trackSections.Count > num) {
+            Destroy(this.trackSections[num].gameObject);
+            this.trackSections.RemoveAt(num);
+        }
 
         for (int i = 0; i < num; i++) {
             //设置跑道片名字
@@ -180,7 +184,7 @@ public class TrackController : MyMonoBehaviour, ITrack {
         if (!playerCtrl)
             return;
         float speed = GameManager.Instance.speed;
-        float timeFly = GameManager.Instance.PlayerCtrl.TimeFly;
+        float timeFly = isShow ? GameManager.Instance.PlayerCtrl.TimeFly : 0f;
         //第几米处生成
         float z = playerCtrl.transform.position.z;
 
@@ -191,7 +195,7 @@ public class TrackController : MyMonoBehaviour, ITrack {
         Vector3 pos = Vector3.zero;
         pos.z = playerZ;
 
-        Collider[] arrCollider = Physics.OverlapSphere(pos, 25f);
+        Collider[] arrCollider = Physics.OverlapSphere(pos, range);
 
         for (int i = 0; i < arrCollider.Length; i++) {
             Item item = arrCollider[i].GetComponent<Item>();

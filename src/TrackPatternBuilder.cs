@@ -7,10 +7,12 @@ public class TrackPatternBuilder : MyMonoBehaviour {
     [SerializeField] private Theme theme;
 
     private Dictionary<int, GameObject> dictPrefabs;
+    private Theme dictTheme;
 
     void InitRes() {
-        if (dictPrefabs == null) {
+        if (dictPrefabs == null || dictTheme != theme) {
             dictPrefabs = new Dictionary<int, GameObject>();
+            dictTheme = theme;
             string dir = "Pattern/" + theme + "/Item";
             Debug.Log("load dir:" + dir);
             var arrPrefabs = Resources.LoadAll<GameObject>(dir);
@@ -80,7 +82,7 @@ public class TrackPatternBuilder : MyMonoBehaviour {
         data.Clear();
         string[] lines = rawData.Split('\n');
         for (int i = 0; i < lines.Length; i++) {
-            string line = lines[i].Trim();
+            string line = lines[i].Trim(' ', '\r');
 
             if (!string.IsNullOrEmpty(line)) {
                 string[] items = line.Split('\t');

@@ -262,6 +262,54 @@ namespace Runner.Tests
         }
 
         [Fact]
+        public void SpeedHoldsOneValueFrameToFramePastTheBandEdges()
+        {
+            var game = StartRun();
+            game.Until(() => Player.transform.position.z > 0.5f);
+            foreach ((float distance, float speed) in new[] { (650f, 10.5f), (1600f, 13.5f) })
+            {
+                Gm.distance = distance;
+                for (int i = 0; i < 4; i++)
+                {
+                    game.Host.Frames(1);
+                    Assert.Equal(speed, Gm.speed);
+                }
+            }
+        }
+
+        [Fact]
+        public void InvincibleBoughtAgainInTheRunLasts400mFromThere()
+        {
+            var game = StartRun(() => Gm.SetTotalPropCount(0, 2), "tap InvincibleToggle");
+            game.Until(() => Gm.distance > 8);
+            game.Do("tap PropsBtn", "tap InvincibleToggle", "tap PropsConfirmBtn");
+            float start = Gm.distance;
+            Gm.distance = 380;
+            game.Until(() => Gm.distance > 400 + start / 2);
+            Assert.True(Player.IsDistanceInvincible);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<SkillCount>(), c => c.CheckSkillCountInUse(ItemClipID.ClipInvincibleDistance));
+        }
+
+        [Fact]
+        public void ATapAfterASwipeSwitchesNoModel()
+        {
+            var game = Game.LoggedIn();
+            int moves = 0;
+            var touch = new GameObject("Models").AddComponent<SwitchModelOnTouch>();
+            touch.moveLeft = () => moves++;
+            touch.moveRight = () => moves++;
+            game.Do("swipe right", "wait 0.1");
+            Assert.Equal(1, moves);
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+            {
+                Input.SimulateTouches(new Touch { phase = phase, position = new Vector2(100, 100), tapCount = 1 });
+                game.Host.Frames(1);
+            }
+            game.Do("wait 0.1");
+            Assert.Equal(1, moves);
+        }
+
+        [Fact]
         public void JumpOrRollPastObstaclesAndASideHitDizziesFirst()
         {
             var game = StartRun();
