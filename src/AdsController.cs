@@ -106,8 +106,8 @@ public class AdsController
     public void ShowAd(Action<ShowResult> HandleShowResult)
     {
         if (Advertisement.IsReady(placementId)) {
-            var options = new ShowOptions { gamerSid = placementId, resultCallback = HandleShowResult };
-            Advertisement.Show(options);
+            var options = new ShowOptions { resultCallback = HandleShowResult };
+            Advertisement.Show(placementId, options);
         }
     }
 

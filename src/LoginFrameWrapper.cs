@@ -260,14 +260,14 @@ public class LoginFrameWrapper : GuiFrameWrapper {
         this.responseTime = 0;
         while (!www.isDone && this.responseTime < 1) {
             this.responseTime += Time.deltaTime;
-            yield return www;
+            yield return null;
         }
         if (www.isDone) {
             Response response = JsonUtility.FromJson<Response>(www.text);
             if (response != null) {
                 if (response.err == 0) {
                     string str = PlayerPrefs.GetString("UserID", string.Empty);
-                    List<string> strList = new List<string>(str.Split('|'));
+                    List<string> strList = new List<string>(str.Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries));
                     if (strList.Contains(uid)) {
                         strList.Remove(uid);
                         strList.Insert(0, uid);
@@ -340,7 +340,7 @@ public class LoginFrameWrapper : GuiFrameWrapper {
         this.responseTime = 0;
         while (!www.isDone && this.responseTime < 1) {
             this.responseTime += Time.deltaTime;
-            yield return www;
+            yield return null;
         }
         if (www.isDone) {
             Response response = JsonUtility.FromJson<Response>(www.text);
@@ -376,7 +376,7 @@ public class LoginFrameWrapper : GuiFrameWrapper {
         this.responseTime = 0;
         while (!www.isDone && this.responseTime < 1) {
             this.responseTime += Time.deltaTime;
-            yield return www;
+            yield return null;
         }
         if (www.isDone) {
             Response response = JsonUtility.FromJson<Response>(www.text);
@@ -395,6 +395,7 @@ public class LoginFrameWrapper : GuiFrameWrapper {
                 GameManager.Instance.IsVideo = false;
                 this.ShowLoginMessage("Text_00151");
                 MyDebug.LogYellow("Read User Record: Message Is Not Response!");
+                yield break;
             }
         }
         else {
@@ -410,7 +411,7 @@ public class LoginFrameWrapper : GuiFrameWrapper {
         this.responseTime = 0;
         while (!www.isDone && this.responseTime < 1) {
             this.responseTime += Time.deltaTime;
-            yield return www;
+            yield return null;
         }
         if (www.isDone) {
             Response response = JsonUtility.FromJson<Response>(www.text);
@@ -479,7 +480,7 @@ public class LoginFrameWrapper : GuiFrameWrapper {
         this.responseTime = 0;
         while (!www.isDone && this.responseTime < 1) {
             this.responseTime += Time.deltaTime;
-            yield return www;
+            yield return null;
         }
         if (www.isDone) {
             if (string.IsNullOrEmpty(www.text)) {
@@ -528,7 +529,7 @@ public class LoginFrameWrapper : GuiFrameWrapper {
         this.responseTime = 0;
         while (!www.isDone && this.responseTime < 1) {
             this.responseTime += Time.deltaTime;
-            yield return www;
+            yield return null;
         }
         if (www.isDone) {
             Response response = JsonUtility.FromJson<Response>(www.text);
@@ -546,6 +547,7 @@ public class LoginFrameWrapper : GuiFrameWrapper {
                     GameManager.Instance.GoToPlayground(true);
                 }
                 else {
+                    this.ShowLoginMessage("Text_00151");
                     MyDebug.LogGreen("Read User Record Fail:" + response.err);
                 }
             }

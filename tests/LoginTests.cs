@@ -1,4 +1,11 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using RunnerHost;
 using UnityEngine;
 using Xunit;
 
@@ -125,6 +132,63 @@ namespace Runner.Tests
         }
 
         [Fact]
+        public void ServerThatDoesNotAnswerTimesOutAfterASecond()
+        {
+            Game.LoggedIn();
+            var game = new Game(freshPrefs: false);
+            game.Do("tap Toggle");
+            var silent = new FakeServer(line => null);
+            try
+            {
+                var live = new GameHost(realTime: true);   // its frames don't wait for the request
+                live.Do("tap LoginBtn");
+                live.Do("wait 1.5");
+                Assert.Contains("LoginErrorText: The connection timed out.", live.Screen());
+            }
+            finally { silent.Stop(); }
+        }
+
+        [Fact]
+        public void ServerErrorReadingTheRecordShowsTheErrorPanel()
+        {
+            Game.LoggedIn();
+            var game = new Game(freshPrefs: false);
+            var failing = new FakeServer(line => line.Contains("load.php") ? "{\"err\":500,\"data\":\"\"}"
+                : line.Contains("now.php") ? "2025-01-01 12:00:00" : "{\"err\":0,\"data\":\"\"}");
+            try
+            {
+                game.Do("tap Toggle", "tap LoginBtn");
+                Assert.Contains("LoginErrorRetryBtn", game.WaitFor("LoginErrorText: The server sent an unexpected reply."));
+            }
+            finally { failing.Stop(); }
+        }
+
+        [Fact]
+        public void RaceRecordsAnsweredWithAnErrorPageFallBackToTheTrackGhosts()
+        {
+            var game = Game.LoggedIn();
+            var page = new FakeServer(line => line.Contains("record.php") ? "<html>502 Bad Gateway</html>" : "{\"err\":0,\"data\":\"ok\"}");
+            try
+            {
+                game.Do("tap RacingImgBg");
+                game.WaitFor("page: UIRace");
+                game.Until(() => RaceController.Instance.isRacing);
+                Assert.Equal(3, RaceController.Instance.racePlayers.Count);
+            }
+            finally { page.Stop(); }
+        }
+
+        [Fact]
+        public void FreeGiftPlaysTheRewardedVideoPlacement()
+        {
+            var game = Game.LoggedIn();
+            var log = new StringWriter();
+            Debug.output = log;
+            game.Do("tap AdvImgBg");
+            Assert.Contains("Advertisement: showing rewardedVideo", log.ToString());
+        }
+
+        [Fact]
         public void LogOutReturnsToLoginWithOneGameManager()
         {
             var game = new Game();
@@ -137,6 +201,46 @@ namespace Runner.Tests
             game.Do("tap Toggle", "tap EnterGame");
             game.WaitFor("page: MainFrameWrapper");
             Assert.StartsWith("local-", Game.Value(game.Do("tap SetupImg", "screen"), "UserID_Text"));
+        }
+
+        /// <summary>In the server stand-in's place until Stop: answers each request with a 200 and the
+        /// body reply gives for its first line, or for null leaves it unanswered.</summary>
+        class FakeServer
+        {
+            readonly TcpListener listener = new TcpListener(IPAddress.Loopback, Server.Port);
+            readonly List<TcpClient> clients = new List<TcpClient>();
+
+            public FakeServer(System.Func<string, string> reply)
+            {
+                Server.Stop();
+                listener.Start();
+                new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            TcpClient client = listener.AcceptTcpClient();
+                            lock (clients) clients.Add(client);
+                            var buffer = new byte[4096];
+                            int n = client.GetStream().Read(buffer, 0, buffer.Length);
+                            string body = reply(Encoding.ASCII.GetString(buffer, 0, n).Split('\r')[0]);
+                            if (body == null) continue;
+                            byte[] bytes = Encoding.UTF8.GetBytes(body);
+                            client.GetStream().Write(Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nContent-Length: {bytes.Length}\r\nConnection: close\r\n\r\n"));
+                            client.GetStream().Write(bytes);
+                        }
+                    }
+                    catch (System.Exception) { }
+                }) { IsBackground = true }.Start();
+            }
+
+            public void Stop()
+            {
+                listener.Stop();
+                lock (clients) clients.ForEach(c => c.Close());
+                Server.Start();
+            }
         }
     }
 }

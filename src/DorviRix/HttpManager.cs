@@ -31,7 +31,7 @@ namespace DorviRix
 
                 foreach (var kv in args)
                 {
-                    qs += kv.Key + "=" + kv.Value + "&";
+                    qs += Uri.EscapeDataString(kv.Key) + "=" + Uri.EscapeDataString(kv.Value ?? string.Empty) + "&";
                 }
 
                 qs = qs.TrimEnd(new char[] { '&' });
@@ -118,7 +118,7 @@ namespace DorviRix
 
             _status = HttpStatus.Completed;
 
-            if (www.isNetworkError)
+            if (www.isNetworkError || www.isHttpError)
             {
                 this._errorCode = -1;
                 this._errorInfo = www.error;
@@ -129,22 +129,32 @@ namespace DorviRix
                 Debug.Log("rawData:" + rawData);
                 var success = true;
 
-                var resp = JsonUtility.FromJson<HttpMessage<TResult>>(rawData);
-
-                if (resp.err == 0)
+                try
                 {
-                    this._errorCode = 0;
-                    this._result = resp.data;
-                    success = false;
+                    var resp = JsonUtility.FromJson<HttpMessage<TResult>>(rawData);
+
+                    if (resp.err == 0)
+                    {
+                        this._errorCode = 0;
+                        this._result = resp.data;
+                        success = false;
+                    }
+
+                    if (success)
+                    {
+                        var errResp = JsonUtility.FromJson<HttpErrorMessage>(rawData);
+                        this._errorCode = errResp.err;
+                        this._errorInfo = errResp.data;
+                    }
                 }
-
-                if (success)
+                catch (Exception)
                 {
-                    var errResp = JsonUtility.FromJson<HttpErrorMessage>(rawData);
-                    this._errorCode = errResp.err;
-                    this._errorInfo = errResp.data;
+                    this._errorCode = -1;
+                    this._errorInfo = "parse json fail:" + rawData;
                 }
             }
+
+            www.Dispose();
         }
     }
 
@@ -161,7 +171,7 @@ namespace DorviRix
 
             yield return www.SendWebRequest();
 
-            if (www.isNetworkError)
+            if (www.isNetworkError || www.isHttpError)
             {                  
                 callback(-1, www.error + "  uri ===>" + uri);
             }
@@ -169,6 +179,8 @@ namespace DorviRix
             {
                 callback(0, www.downloadHandler.text);
             }
+
+            www.Dispose();
         }
 
         IEnumerator _GetText(string uri, System.Action<int, string> callback)
@@ -177,7 +189,7 @@ namespace DorviRix
 
             yield return www.SendWebRequest();
 
-            if (www.isNetworkError)
+            if (www.isNetworkError || www.isHttpError)
             {
                 callback(-1, www.error);
             }
@@ -185,6 +197,8 @@ namespace DorviRix
             {
                 callback(0, www.downloadHandler.text);
             }
+
+            www.Dispose();
         }
 
         static void HandleCallBack<T>(int errCode, string data, System.Action<T> callback, System.Action<int, string> fail)
