@@ -6,7 +6,6 @@ public class Building : MonoBehaviour
     [HideInInspector]
     public bool buildingActive;
 
-    [HideInInspector]
     public void OnReset()
     {
         this.buildingActive = false;

@@ -140,9 +140,13 @@ public class GuiController
 	public void ClearUI()
 	{
 		// Also clears the back stack, so navigation starts over from the next page; a save-failure
-		// screen under the root is destroyed too, and a later failure builds a new one.
+		// screen under the root is destroyed too (the game it paused runs again), and a later
+		// failure builds a new one.
 		ClearIDStack ();
 		curWrapper = null;
+		if (saveFailFrameWrapper) {
+			Time.timeScale = 1;
+		}
 		for (int i = root.transform.childCount - 1; i >= 0; i--) {
 			Debug.Log ("clear.........."+root.transform.GetChild (i).name);
 			GameObject.Destroy (root.transform.GetChild (i).gameObject);
@@ -198,7 +202,7 @@ public class GuiController
 	public bool IsWrapperActive(GuiFrameID id)
 	{
 		// Only the current page counts; overlays from AddWrapper or the tip methods never match.
-		GuiFrameWrapper wrapper = curWrapper.GetComponent<GuiFrameWrapper> ();
+		GuiFrameWrapper wrapper = curWrapper ? curWrapper.GetComponent<GuiFrameWrapper> () : null;
 		if (wrapper) {
 			return wrapper.id == id;
 		}
@@ -209,7 +213,7 @@ public class GuiController
 	public void StartCountDown(float total,ItemClipID id)
 	{
 		// Does nothing unless the current page has a RunFrameWrapper.
-		RunFrameWrapper wrapper=curWrapper.GetComponent<RunFrameWrapper> ();
+		RunFrameWrapper wrapper=curWrapper ? curWrapper.GetComponent<RunFrameWrapper> () : null;
 		if (wrapper) {
 			wrapper.InitCountDown (total,id);
 		}

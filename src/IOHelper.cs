@@ -37,8 +37,8 @@ public static class IOHelper
         }
         StreamReader streamReader = File.OpenText(fileName);
         string text = streamReader.ReadToEnd();
-        text = RijndaelDecrypt(text, "YOUR_32_CHARACTER_ENCRYPTION_KEY");
         streamReader.Close();
+        text = RijndaelDecrypt(text, "YOUR_32_CHARACTER_ENCRYPTION_KEY");
         return DeserializeObject(text, pType);
     }
 

@@ -55,7 +55,7 @@ public class TimeController
             }
             else
             {
-                oneSecond--;
+                oneSecond += Time.deltaTime - 1;
                 initTime = initTime.AddSeconds(1);
             }
         }

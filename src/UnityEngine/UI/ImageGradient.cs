@@ -119,7 +119,7 @@ namespace UnityEngine.UI
                     Vector2 rectSize = transform.rectTransform().rect.size;
                     GradientColorKey color0 = EffectGradient.colorKeys[0];
                     GradientColorKey color1;
-                    GradientAlphaKey alpha0 = EffectGradient.alphaKeys[0];
+                    GradientAlphaKey alpha0 = new GradientAlphaKey(EffectGradient.Evaluate(color0.time).a, color0.time);
                     GradientAlphaKey alpha1;
                     Vector2 cur0 = new Vector2(-rectSize.x / 2, -rectSize.y / 2 + rectSize.y * color0.time);
                     Vector2 cur1 = new Vector2(rectSize.x / 2, -rectSize.y / 2 + rectSize.y * color0.time);
@@ -136,8 +136,8 @@ namespace UnityEngine.UI
                     {
                         color0 = EffectGradient.colorKeys[i];
                         color1 = EffectGradient.colorKeys[i + 1];
-                        alpha0 = EffectGradient.alphaKeys[i];
-                        alpha1 = EffectGradient.alphaKeys[i + 1];
+                        alpha0 = new GradientAlphaKey(EffectGradient.Evaluate(color0.time).a, color0.time);
+                        alpha1 = new GradientAlphaKey(EffectGradient.Evaluate(color1.time).a, color1.time);
 
                         cur0 = new Vector2(-rectSize.x / 2, -rectSize.y / 2 + rectSize.y * color1.time);
                         cur1 = new Vector2(rectSize.x / 2, -rectSize.y / 2 + rectSize.y * color1.time);
@@ -152,7 +152,7 @@ namespace UnityEngine.UI
                     }
 
                     color1 = EffectGradient.colorKeys[length - 1];
-                    alpha1 = EffectGradient.alphaKeys[length - 1];
+                    alpha1 = new GradientAlphaKey(EffectGradient.Evaluate(color1.time).a, color1.time);
                     cur0 = new Vector2(-rectSize.x / 2, rectSize.y / 2);
                     cur1 = new Vector2(rectSize.x / 2, rectSize.y / 2);
                     next0 = new Vector2(-rectSize.x / 2, -rectSize.y / 2 + rectSize.y * color1.time);
@@ -184,7 +184,7 @@ namespace UnityEngine.UI
         {
             //四边形的顶点
             UIVertex up_left = new UIVertex();
-            up_left.position = point;
+            up_left.position = point + transform.rectTransform().rect.center;
             up_left.color = color0;
             up_left.uv0 = uv;
             return up_left;
