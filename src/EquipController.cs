@@ -275,6 +275,9 @@ public class EquipController
 		for (int i = 0; i < curInfoList.Count; i++) {
 			//找到大表中与当前装备ID相同的数据
 			EquipInfo equip = equipInfoList.Find (x => x.equipID == curInfoList [i].equipID);
+			if (equip == null) {
+				continue;
+			}
 			// A saved entry marks the piece unlocked and sets its equipped flag; each level keeps
 			// the higher of the table default and the saved value, so saved data can raise a level
 			// but never lower it.

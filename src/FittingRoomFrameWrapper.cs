@@ -179,13 +179,13 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
                         fittingRoomBuyAllEquipTipBg.SetActive(false);
                         BackToGrowUp();
                     };
+                    GameManager.Instance.PlaySound(AudioID.Back);
                 }
                 else
                 {
                     BackToGrowUp();
                 }
 
-                GameManager.Instance.PlaySound(AudioID.Back);
                 needPlay = true;
                 break;
             case "FittingRoomEquipTipBg":
@@ -631,7 +631,7 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
         fittingRoomBuyAllEquipBtn.SetActive(false);
         equipList.Clear();
         GameObject temp = growUpRole;
-        GameManager.Instance.CurRoleID++;
+        GameManager.Instance.CurRoleID += isleft ? allModelList.Length - 1 : 1;
         GameManager.Instance.CurRoleID %= allModelList.Length;
 
         GameObject role = Instantiate(allModelList[GameManager.Instance.CurRoleID], new Vector3(isleft ? -2 : 2, -401, 3), Quaternion.Euler(new Vector3(0, 180, 0))) as GameObject;

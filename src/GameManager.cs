@@ -289,8 +289,8 @@ public partial class GameManager : MonoBehaviour {
         timeCtrl.UpdateClock();
         if (Input.GetKeyDown(KeyCode.P)) {
             index++;
-            ScreenCapture.CaptureScreenshot(Application.dataPath + index.ToString() + ".png");
-            Debug.Log("截图成功： path = "+ Application.dataPath + index.ToString());
+            ScreenCapture.CaptureScreenshot(System.IO.Path.Combine(Application.dataPath, index.ToString() + ".png"));
+            Debug.Log("截图成功： path = "+ System.IO.Path.Combine(Application.dataPath, index.ToString()));
         }
     }
 

@@ -115,6 +115,9 @@ public class
         GameManager.Instance.onAdsFinished -= RefreshAds;
         GameManager.Instance.onShopItemBuyFailed -= ShowFailTip;
         GameManager.Instance.onShopMaskShow -= ShowWelfareMask;
+        GameManager.Instance.onWelfareRewardReceived -= RefreshWelfare_SignIn;
+        GameManager.Instance.onMonthCardBuyed -= RefreshWelfare_MonthCard;
+        GameManager.Instance.onMonthCardRewardReceived -= RefreshWelfare_MonthCard;
     }
 
     protected override void OnStart(Dictionary<string, GameObject> gameObjectDict)

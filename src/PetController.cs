@@ -191,7 +191,6 @@ public class PetController
                 int index = (int)petInfo.skillInfoList[j].id;
                 petInfo.skillInfoList[j].curLevel = Mathf.Max(petInfo.skillInfoList[j].curLevel, curInfoList[i].curSkillLevelList[index]);
             }
-            petInfoList.Add(petInfo);
         }
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -60,7 +61,7 @@ public class ShopController : IStoreListener
             FreeBox freeBox = PlayerFreeBox;
 
             if (freeBox.getRewardTime == null || freeBox.getRewardTime.Count < 6)
-                return GameManager.Instance.IsAdsReady;
+                return GameManager.Instance.IsAdsReady || PlayerEndlessBoxList.list.Exists(x => x.status == EndlessBoxStatus.CanReceive);
 
             DateTime oldTime = new DateTime(freeBox.getRewardTime[0], freeBox.getRewardTime[1], freeBox.getRewardTime[2], freeBox.getRewardTime[3], freeBox.getRewardTime[4], freeBox.getRewardTime[5]);
             DateTime currentTime = GameManager.Instance.GetTime();
@@ -525,7 +526,7 @@ public class ShopController : IStoreListener
 
     private BoxRewardInfo GetRadnomRewardInfo(List<BoxRewardInfo> list)
     {
-        float random = totalWeight * UnityEngine.Random.value;
+        float random = list.Sum(x => x.weight) * UnityEngine.Random.value;
         float sum = 0;
         for (int i = 0; i < list.Count; i++)
         {

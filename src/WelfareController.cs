@@ -54,11 +54,11 @@ public class WelfareController
     {
         get
         {
-            return PlayerPrefs.GetString("SevenCountDate", System.String.Empty);
+            return PlayerPrefs.GetString("SevenCountDate" + GameManager.Instance.UserID, System.String.Empty);
         }
         set
         {
-            PlayerPrefs.SetString("SevenCountDate", value);
+            PlayerPrefs.SetString("SevenCountDate" + GameManager.Instance.UserID, value);
         }
     }
 
@@ -126,7 +126,8 @@ public class WelfareController
     /// <returns></returns>
     public bool IsSignIn(int id)
     {
-        int temp = SignInDayCount % welfareList.Count;
+        int count = CheckSevenCountDate ? 1 : 0;
+        int temp = (SignInDayCount - count) % welfareList.Count + count;
         return temp > id;
     }
 
@@ -137,7 +138,8 @@ public class WelfareController
     /// <returns></returns>
     public int SignInDay(int id)
     {
-        int round = SignInDayCount / welfareList.Count;
+        int count = CheckSevenCountDate ? 1 : 0;
+        int round = (SignInDayCount - count) / welfareList.Count;
         return round * welfareList.Count + id;
     }
 

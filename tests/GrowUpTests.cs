@@ -214,6 +214,19 @@ namespace Runner.Tests
         }
 
         [Fact]
+        public void SavedPieceTheTableNoLongerHoldsLeavesTheRestLoading()
+        {
+            LoggedIn();
+            GameManager.Instance.BuyEquip(101, false);
+            UserController.Instance.userInfo.curEquipData.Add(new CurEquipInfo { equipID = 102, unlock = true });
+            GameManager.Instance.SaveRecord(null);
+            var again = new Game(freshPrefs: false);
+            again.Do("wait 1", "tap Toggle", "tap LoginBtn");
+            again.WaitFor("page: MainFrameWrapper");
+            Assert.True(GameManager.Instance.GetEquipInfo(101).isEquip);
+        }
+
+        [Fact]
         public void BuyAllTotalsTheTriedOnPiecesAndSendsToTheShopWhenShort()
         {
             var game = LoggedIn();

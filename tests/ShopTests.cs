@@ -153,6 +153,23 @@ namespace Runner.Tests
         static int CountOf(string s, string part) => (s.Length - s.Replace(part, "").Length) / part.Length;
 
         [Fact]
+        public void EachBoxPickWeighsOnlyTheRewardsLeft()
+        {
+            new Game();
+            // Free box weights: gold (id 0) 50, bricks (2) 30, diamonds (1) 20. The heavier of the two
+            // left after the first pick comes second about 64% of the time.
+            var weight = new System.Collections.Generic.Dictionary<int, int> { { 0, 50 }, { 2, 30 }, { 1, 20 } };
+            UnityEngine.Random.InitState(1);
+            int heavierSecond = 0;
+            for (int i = 0; i < 1000; i++)
+            {
+                var rewards = ShopController.Instance.GetFreeBoxRewards();
+                if (weight[rewards[1].id] > weight[rewards[2].id]) heavierSecond++;
+            }
+            Assert.InRange(heavierSecond, 580, 700);
+        }
+
+        [Fact]
         public void J20_BrickBoxConfirmTradesDiamondsForBricksAndBuysAgain()
         {
             var game = OpenShop("ShopImgBg");
