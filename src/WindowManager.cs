@@ -114,6 +114,7 @@ public sealed class WindowManager : MonoBehaviour
         if (uiStack.Count > 0)
         {
             var win = uiStack.Pop();
+            win.OnCloseFinish += () => Destroy(win.gameObject);
             win.DoNavigateClose();
             if (uiStack.Count > 0)
             {

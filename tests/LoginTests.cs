@@ -184,7 +184,7 @@ namespace Runner.Tests
             var game = Game.LoggedIn();
             var log = new StringWriter();
             Debug.output = log;
-            game.Do("tap AdvImgBg");
+            game.Do("tap AdvImgBg", "wait 1.5");
             Assert.Contains("Advertisement: showing rewardedVideo", log.ToString());
         }
 
