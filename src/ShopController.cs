@@ -32,7 +32,6 @@ public class ShopController : IStoreListener
 
     private bool initializeSuccess;
     private bool m_PurchaseInProgress;
-    private float totalWeight;
 
     private Action onDiamondBuyFailed;
     private Action<int> onDiamondBuySucceeded;
@@ -218,10 +217,6 @@ public class ShopController : IStoreListener
             return;
         }
         endlessBoxInfoList = JsonHelper.FromJson<BoxRewardInfo>(txt.text);
-        for (int i = 0; i < endlessBoxInfoList.Count; i++)
-        {
-            totalWeight += endlessBoxInfoList[i].weight;
-        }
     }
 
     void InitPurchase()
