@@ -70,13 +70,13 @@ public class AdsController
     }
 
     public Reward GetMainAdsReward() {
-        AdsReward ads = GetRadnomAdsReward();
+        AdsReward ads = GetRandomAdsReward();
         // The + 1 lets rewardMaxCount itself be drawn, since the int overload of Random.Range
         // excludes its maximum.
         return new Reward {id = ads.rewardID, count = UnityEngine.Random.Range(ads.rewardMinCount, ads.rewardMaxCount + 1)};
     }
 
-    private AdsReward GetRadnomAdsReward() {
+    private AdsReward GetRandomAdsReward() {
         // Returns the first entry whose running weight sum exceeds a point from 0 to totalWeight:
         // with weights 1, 3, 6 and a point of 2.5, the sums 1 and 4 select the second entry.
         float index = totalWeight * UnityEngine.Random.value, probablity = 0;
