@@ -79,10 +79,10 @@ public class AdsController
     private AdsReward GetRandomAdsReward() {
         // Returns the first entry whose running weight sum exceeds a point from 0 to totalWeight:
         // with weights 1, 3, 6 and a point of 2.5, the sums 1 and 4 select the second entry.
-        float index = totalWeight * UnityEngine.Random.value, probablity = 0;
+        float point = totalWeight * UnityEngine.Random.value, weightSum = 0;
         for (int i = 0; i < adsRewardList.Count; i++) {
-            probablity += adsRewardList[i].weight;
-            if (probablity > index) {
+            weightSum += adsRewardList[i].weight;
+            if (weightSum > point) {
                 return adsRewardList[i];
             }
         }
