@@ -127,7 +127,7 @@ namespace DorviRix
             {
                 string rawData = www.downloadHandler.text;
                 Debug.Log("rawData:" + rawData);
-                var success = true;
+                var isError = true;
 
                 try
                 {
@@ -137,10 +137,10 @@ namespace DorviRix
                     {
                         this._errorCode = 0;
                         this._result = resp.data;
-                        success = false;
+                        isError = false;
                     }
 
-                    if (success)
+                    if (isError)
                     {
                         var errResp = JsonUtility.FromJson<HttpErrorMessage>(rawData);
                         this._errorCode = errResp.err;
