@@ -207,11 +207,11 @@ public class UserController
 
         SaveLocalData(data);
 
-        SavaNetData(data);
+        SaveNetData(data);
 
     }
 
-    private void SavaNetData(string data)
+    private void SaveNetData(string data)
     {
         WWWForm form = new WWWForm();
         string md5 = GetMD5(GameManager.Instance.UserID);
