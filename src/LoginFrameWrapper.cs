@@ -30,7 +30,7 @@ public class LoginFrameWrapper : GuiFrameWrapper {
     RectTransform loginBg;
     InputField switchUserIDInputField;
     Dropdown switchUserDropdown;
-    Toggle priveteCheck;
+    Toggle privacyCheck;
 
     GameObject enterGame;
     #region Unity
@@ -69,7 +69,7 @@ public class LoginFrameWrapper : GuiFrameWrapper {
         this.loginBg = gameObjectDict["LoginBg"].GetComponent<RectTransform>();
         this.switchUserIDInputField = gameObjectDict["SwitchUserIDInputField"].GetComponent<InputField>();
         this.switchUserDropdown = gameObjectDict["SwitchUserDropdown"].GetComponent<Dropdown>();
-        this.priveteCheck = gameObjectDict["Toggle"].GetComponent<Toggle>();
+        this.privacyCheck = gameObjectDict["Toggle"].GetComponent<Toggle>();
     }
 
     protected override void OnShowTextAndImage(Dictionary<string, GameObject> gameObjectDict) {
@@ -197,7 +197,7 @@ public class LoginFrameWrapper : GuiFrameWrapper {
     }
 
     private void OnLoginBtn() {
-        if (!priveteCheck.isOn) {
+        if (!privacyCheck.isOn) {
             GameManager.Instance.ShowCommonTip("Text_22220");
             return;
         }
@@ -222,7 +222,7 @@ public class LoginFrameWrapper : GuiFrameWrapper {
     /// 华为登录
     /// </summary>
     private void EnterGame() {
-        if (!priveteCheck.isOn) {
+        if (!privacyCheck.isOn) {
             GameManager.Instance.ShowCommonTip("Text_22220");
             return;
         }
