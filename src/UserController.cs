@@ -81,7 +81,7 @@ public class UserController
 
     #region 
 
-    private string[] updatePrefabs = new string[] { "TodayMissions", "TodayEndless", "TodayDistance",
+    private string[] updatePrefsKeys = new string[] { "TodayMissions", "TodayEndless", "TodayDistance",
         "TodayGold", "TodayHighestDistance","TodayHighestGold", "TodayMissionComplete", "TodayEndlessBoxCount",
         "TodayUsePropCount","TodayCostGold", "TodayBuildingLevelUpCount","TodayMissionCompleteReward","MainAdsRewardCount",
         "SignInDayCount","LastestSignInDate",
@@ -148,7 +148,7 @@ public class UserController
 
                 GameManager.Instance.SaveRecord(null);
 
-                UpdatePrefabsData();
+                UpdatePrefsData();
             }
         }
 
@@ -157,36 +157,36 @@ public class UserController
     }
 
     //老账号缓存同步
-    private void UpdatePrefabsData()
+    private void UpdatePrefsData()
     {
         Debug.Log("旧账号登录新版 同步本地 PlayerPrefs");
         string userID = GameManager.Instance.UserID;
-        for (int i = 0; i < updatePrefabs.Length; i++)
+        for (int i = 0; i < updatePrefsKeys.Length; i++)
         {
-            if (PlayerPrefs.HasKey(updatePrefabs[i]))
+            if (PlayerPrefs.HasKey(updatePrefsKeys[i]))
             {
-                if (PlayerPrefs.GetFloat(updatePrefabs[i]) != 0)
+                if (PlayerPrefs.GetFloat(updatePrefsKeys[i]) != 0)
                 {
-                    Debug.Log("GetFloat有值====>" + PlayerPrefs.GetFloat(updatePrefabs[i]));
-                    PlayerPrefs.SetFloat(updatePrefabs[i] + userID, PlayerPrefs.GetFloat(updatePrefabs[i]));
+                    Debug.Log("GetFloat有值====>" + PlayerPrefs.GetFloat(updatePrefsKeys[i]));
+                    PlayerPrefs.SetFloat(updatePrefsKeys[i] + userID, PlayerPrefs.GetFloat(updatePrefsKeys[i]));
                 }
-                if (!string.IsNullOrEmpty(PlayerPrefs.GetString(updatePrefabs[i])))
+                if (!string.IsNullOrEmpty(PlayerPrefs.GetString(updatePrefsKeys[i])))
                 {
-                    Debug.Log("GetString有值=======>" + PlayerPrefs.GetString(updatePrefabs[i]));
-                    PlayerPrefs.SetString(updatePrefabs[i] + userID, PlayerPrefs.GetString(updatePrefabs[i]));
+                    Debug.Log("GetString有值=======>" + PlayerPrefs.GetString(updatePrefsKeys[i]));
+                    PlayerPrefs.SetString(updatePrefsKeys[i] + userID, PlayerPrefs.GetString(updatePrefsKeys[i]));
                 }
-                if (PlayerPrefs.GetInt(updatePrefabs[i]) != 0)
+                if (PlayerPrefs.GetInt(updatePrefsKeys[i]) != 0)
                 {
-                    Debug.Log("GetInt有值========>" + PlayerPrefs.GetInt(updatePrefabs[i]));
-                    PlayerPrefs.SetInt(updatePrefabs[i] + userID, PlayerPrefs.GetInt(updatePrefabs[i]));
+                    Debug.Log("GetInt有值========>" + PlayerPrefs.GetInt(updatePrefsKeys[i]));
+                    PlayerPrefs.SetInt(updatePrefsKeys[i] + userID, PlayerPrefs.GetInt(updatePrefsKeys[i]));
                 }
-                PlayerPrefs.DeleteKey(updatePrefabs[i]);
+                PlayerPrefs.DeleteKey(updatePrefsKeys[i]);
             }
 
-            if (PlayerPrefs.HasKey(updateMark + updatePrefabs[i]) && !string.IsNullOrEmpty(PlayerPrefs.GetString(updateMark + updatePrefabs[i])))
+            if (PlayerPrefs.HasKey(updateMark + updatePrefsKeys[i]) && !string.IsNullOrEmpty(PlayerPrefs.GetString(updateMark + updatePrefsKeys[i])))
             {
-                Debug.Log(updateMark + "有值========>" + PlayerPrefs.GetString(updateMark + updatePrefabs[i]));
-                PlayerPrefs.SetString(updateMark + updatePrefabs[i] + userID, PlayerPrefs.GetString(updateMark + updatePrefabs[i]));
+                Debug.Log(updateMark + "有值========>" + PlayerPrefs.GetString(updateMark + updatePrefsKeys[i]));
+                PlayerPrefs.SetString(updateMark + updatePrefsKeys[i] + userID, PlayerPrefs.GetString(updateMark + updatePrefsKeys[i]));
             }
         }
     }
