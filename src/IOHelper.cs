@@ -74,15 +74,11 @@ public static class IOHelper
 
     private static string SerializeObject(object pObject)
     {
-        string result = string.Empty;
-        result = JsonConvert.SerializeObject(pObject);
-        return result;
+        return JsonConvert.SerializeObject(pObject);
     }
 
     private static object DeserializeObject(string pString, Type pType)
     {
-        object result = null;
-        result = JsonConvert.DeserializeObject(pString, pType);
-        return result;
+        return JsonConvert.DeserializeObject(pString, pType);
     }
 }
