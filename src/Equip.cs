@@ -13,7 +13,7 @@ public class Equip : GuiItem
     private GameObject own;
     private GameObject equipOn;
     private GameObject equipBuyBtn;
-    public int aaaa;
+    public int price;
 
     private void Awake()
     {
@@ -26,7 +26,7 @@ public class Equip : GuiItem
         info = (EquipInfo)data;
         if (info == null) return;
         name = info.equipID.ToString();
-        aaaa = info.price;
+        price = info.price;
         InitGui();
         own.SetActive(info.unlock);
         equipBuyBtn.SetActive(!info.unlock);
