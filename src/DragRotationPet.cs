@@ -13,10 +13,10 @@ public class DragRotationPet : MonoBehaviour
 
     void OnEnable()
     {
-        EasyTouch.On_Swipe += OnSwip;
+        EasyTouch.On_Swipe += OnSwipe;
     }
 
-    private void OnSwip(Gesture gesture)
+    private void OnSwipe(Gesture gesture)
     {
         if (this.target != null)
         {
@@ -28,6 +28,6 @@ public class DragRotationPet : MonoBehaviour
 
     void OnDisable()
     {
-        EasyTouch.On_Swipe -= OnSwip;
+        EasyTouch.On_Swipe -= OnSwipe;
     }
 }
