@@ -355,10 +355,10 @@ public class EquipItem : GuiItem
 		//得到图片边界最大x坐标，最小y坐标
 		Vector3 max = equipIcon.transform.TransformPoint(rt.rect.max.x, rt.rect.min.y, 0f);
 		//得到套装提示的矩形框
-		RectTransform attackTipRT = growUpEquipTip_Suit.GetComponent<RectTransform>();
+		RectTransform suitTipRT = growUpEquipTip_Suit.GetComponent<RectTransform>();
 		// Converts the icon's bottom-right corner from world space into the detail window's local
 		// space, so the tip opens beside the tapped card.
-		attackTipRT.localPosition = detailWin.transform.InverseTransformPoint(max);
+		suitTipRT.localPosition = detailWin.transform.InverseTransformPoint(max);
 		//套装名称显示
 		Text suitName = CommonTool.GetComponentByName<Text>(growUpEquipTip_Suit, "GrowUpEquipSuitName");
 		//获取套装信息
@@ -379,8 +379,8 @@ public class EquipItem : GuiItem
 		RectTransform rt = equipIcon.GetComponent<RectTransform>();
 		Vector3 max = equipIcon.transform.TransformPoint(rt.rect.max.x, rt.rect.min.y, 0f);
 		
-		RectTransform attackTipRT = growUpEquipTip_Part.GetComponent<RectTransform>();
-		attackTipRT.localPosition = detailWin.transform.InverseTransformPoint(max);
+		RectTransform partTipRT = growUpEquipTip_Part.GetComponent<RectTransform>();
+		partTipRT.localPosition = detailWin.transform.InverseTransformPoint(max);
 
 		EquipTipItem tipItem = growUpEquipTip_Part.GetComponentInChildren<EquipTipItem>();
 		// SendMessage reaches the protected InitPrefabItem by name, so the single tip shows this
