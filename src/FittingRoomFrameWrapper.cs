@@ -44,7 +44,7 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
     public static int equipType = 0;
     private float moveTime = 0.3f;
 
-    private GameObject fittingRoomCamear;
+    private GameObject fittingRoomCamera;
 
     public RectTransform leftArrow;
     public RectTransform rigthArrow;
@@ -72,13 +72,13 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
             GameManager.Instance.EquipAll(growUpRole);
         }
 
-        fittingRoomCamear = GameObject.FindGameObjectWithTag("GrowUpRoleCamera");
-        if (fittingRoomCamear == null)
+        fittingRoomCamera = GameObject.FindGameObjectWithTag("GrowUpRoleCamera");
+        if (fittingRoomCamera == null)
         {
-            fittingRoomCamear = GameManager.Instance.InitGrowUpRoleCamera();
-            fittingRoomCamear.tag = "GrowUpRoleCamera";
+            fittingRoomCamera = GameManager.Instance.InitGrowUpRoleCamera();
+            fittingRoomCamera.tag = "GrowUpRoleCamera";
         }
-        fittingRoomCamear.transform.Find("GrowUpRoleUIRoot").localPosition = new Vector3(0, 93.6f, 186.4f);
+        fittingRoomCamera.transform.Find("GrowUpRoleUIRoot").localPosition = new Vector3(0, 93.6f, 186.4f);
 
         InitRolePosition();
 
@@ -663,6 +663,6 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
     {
         Debug.Log("销毁" + growUpRole);
         UnityEngine.Object.Destroy(growUpRole);
-        UnityEngine.Object.Destroy(fittingRoomCamear);
+        UnityEngine.Object.Destroy(fittingRoomCamera);
     }
 }
