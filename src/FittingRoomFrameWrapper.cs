@@ -68,7 +68,7 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
 
         if (growUpRole == null)
         {
-            growUpRole = CrateRole();
+            growUpRole = CreateRole();
             GameManager.Instance.EquipAll(growUpRole);
         }
 
@@ -609,7 +609,7 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
         fittingRoomRightToggles.SetActive(true);
     }
 
-    private GameObject CrateRole()
+    private GameObject CreateRole()
     {
         int index = GameManager.Instance.CurRoleID;
         GameObject obj = Instantiate(allModelList[index], Vector3.zero, Quaternion.Euler(new Vector3(0, 180, 0))) as GameObject;
