@@ -156,13 +156,13 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
         Text growUp_Role = gameObjectDict["GrowUpToggle_Role_Text"].GetComponent<Text>();
         Text growUp_Pet = gameObjectDict["GrowUpToggle_Pet_Text"].GetComponent<Text>();
         Text growUpRoleSwitchBtn_Text = gameObjectDict["GrowUpRoleSwitchBtn_Text"].GetComponent<Text>();
-        Text growUpTiteText = gameObjectDict["GrowUpEquipSuitTip"].GetComponent<Text>();
+        Text growUpEquipSuitTip = gameObjectDict["GrowUpEquipSuitTip"].GetComponent<Text>();
         Text rebuyBtn_Text = gameObjectDict["RebuyBtn_Tip"].GetComponent<Text>();
 
         GameManager.Instance.InitText(growUp_Role, "Text_00078");
         GameManager.Instance.InitText(growUp_Pet, "Text_00079");
         GameManager.Instance.InitText(growUpRoleSwitchBtn_Text, "Text_22216");
-        GameManager.Instance.InitText(growUpTiteText, "Text_00081");
+        GameManager.Instance.InitText(growUpEquipSuitTip, "Text_00081");
         GameManager.Instance.InitText(rebuyBtn_Text, "Text_00152");
 
 
