@@ -768,7 +768,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
         Vector3 target = new Vector3(0, -400.8f, 3);
 
 
-        Vector3 starScale = scaleInFittingRoom;
+        Vector3 startScale = scaleInFittingRoom;
         Vector3 endScale = Vector3.one;
 
         if (isFromFittingRoom)
@@ -777,8 +777,8 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
             start = target;
             target = tmp;
 
-            tmp = starScale;
-            starScale = endScale;
+            tmp = startScale;
+            startScale = endScale;
             endScale = tmp;
         }
 
@@ -787,7 +787,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
         {
             time += Time.deltaTime;
             growUpRole.transform.position = Vector3.Lerp(start, target, time / moveTimeOfCamera);
-            growUpRole.transform.localScale = Vector3.Lerp(starScale, endScale, time / moveTimeOfCamera);
+            growUpRole.transform.localScale = Vector3.Lerp(startScale, endScale, time / moveTimeOfCamera);
 
             yield return null;
         }
