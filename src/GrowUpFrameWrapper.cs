@@ -95,7 +95,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
         RefreshGold();
         RefreshDiamond();
 
-        GameManager.Instance.onGrowUpInfoChanged += OnGroupChange;
+        GameManager.Instance.onGrowUpInfoChanged += OnGrowUpInfoChanged;
         GameManager.Instance.onGoldChanged += RefreshGold;
         GameManager.Instance.onDiamondChanged += RefreshDiamond;
         GameManager.Instance.onPlayerClicked += OnPlayerClicked;
@@ -115,7 +115,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
     {
         GameManager.Instance.onGoldChanged -= RefreshGold;
         GameManager.Instance.onDiamondChanged -= RefreshDiamond;
-        GameManager.Instance.onGrowUpInfoChanged -= OnGroupChange;
+        GameManager.Instance.onGrowUpInfoChanged -= OnGrowUpInfoChanged;
         GameManager.Instance.onPlayerClicked -= OnPlayerClicked;
     }
 
@@ -564,7 +564,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
     }
 
     //更新角色信息
-    void OnGroupChange()
+    void OnGrowUpInfoChanged()
     {
         RefreshRoleRedPoint();
         RefreshPetRedPoint();
