@@ -81,7 +81,7 @@ public class
 
         GameManager.Instance.onGoldChanged += RefreshGold;
         GameManager.Instance.onDiamondChanged += RefreshDiamond;
-        GameManager.Instance.onRedPointChanged += RefreshRedPiont;
+        GameManager.Instance.onRedPointChanged += RefreshRedPoint;
         GameManager.Instance.onAdsFinished += RefreshAds;
         GameManager.Instance.onShopItemBuyFailed += ShowFailTip;
         GameManager.Instance.onShopMaskShow += ShowWelfareMask;
@@ -101,7 +101,7 @@ public class
             CommonTool.GetComponentsContainName<RewardItem>(missionCompleteRewardContentBg, "RewardItem");
 
         RefreshAds();
-        RefreshRedPiont();
+        RefreshRedPoint();
         StartCoroutine(PlayGrowupAnimation());
         ChangeGrowUpImage();
     }
@@ -111,7 +111,7 @@ public class
         GameManager.Instance.onGoldChanged -= RefreshGold;
         GameManager.Instance.onDiamondChanged -= RefreshDiamond;
         GameManager.Instance.onMissionRewardReceived -= RefreshMissionItem;
-        GameManager.Instance.onRedPointChanged -= RefreshRedPiont;
+        GameManager.Instance.onRedPointChanged -= RefreshRedPoint;
         GameManager.Instance.onAdsFinished -= RefreshAds;
         GameManager.Instance.onShopItemBuyFailed -= ShowFailTip;
         GameManager.Instance.onShopMaskShow -= ShowWelfareMask;
@@ -562,7 +562,7 @@ public class
         Button button = advImgBg.GetComponent<Button>();
         button.interactable = GameManager.Instance.MainAdsRewardCount < 8;
     }
-    private void RefreshRedPiont()
+    private void RefreshRedPoint()
     {
         missionRedPoint.SetActive(GameManager.Instance.MissionRedPoint);
         welfareRedPoint.SetActive(GameManager.Instance.CanSignIn ||
