@@ -459,15 +459,15 @@ public class MissionController
     public List<Mission> GetAllMissionComplete()
     {
         TodayMission missions = JsonUtility.FromJson<TodayMission>(TodayMissions);
-        var CompliteList = new List<Mission>();
+        var completeList = new List<Mission>();
         for (int i = 0; i < missions.missions.Count; i++)
         {
             if (missions.missions[i].curCount >= missions.missions[i].targetCount && !missions.missions[i].isRewardReceived)
             {
-                CompliteList.Add(missions.missions[i]);
+                completeList.Add(missions.missions[i]);
             }
         }
-        return CompliteList;
+        return completeList;
     }
     #endregion
 
