@@ -854,7 +854,7 @@ public partial class GameManager : MonoBehaviour {
 
     // 获取每日任务的最终额外奖励
     public List< Reward> GetFinialMissionRewards() {
-        return missionCtrl.GetFinialMissionRewards();
+        return missionCtrl.GetFinalMissionRewards();
     }
     #endregion
 

@@ -451,7 +451,7 @@ public class MissionController
         return (float)TodayMissionComplete / (float)todayMissionCount;
     }
 
-    public List<Reward> GetFinialMissionRewards()
+    public List<Reward> GetFinalMissionRewards()
     {
         return missionList[missionList.Count - 1].rewardList;
     }
