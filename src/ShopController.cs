@@ -512,14 +512,14 @@ public class ShopController : IStoreListener
         List<BoxRewardInfo> res = new List<BoxRewardInfo>();
         while (res.Count < count)
         {
-            BoxRewardInfo rewards = GetRadnomRewardInfo(copy);
+            BoxRewardInfo rewards = GetRandomRewardInfo(copy);
             res.Add(rewards);
             copy.Remove(rewards);
         }
         return res;
     }
 
-    private BoxRewardInfo GetRadnomRewardInfo(List<BoxRewardInfo> list)
+    private BoxRewardInfo GetRandomRewardInfo(List<BoxRewardInfo> list)
     {
         float random = list.Sum(x => x.weight) * UnityEngine.Random.value;
         float sum = 0;
