@@ -68,8 +68,8 @@ public class WelfareController
         {
             if (SignInDayCount % welfareRound == 0)
             {
-                string nowADate = GameManager.Instance.GetTime(false).ToString("yyyyMMdd");
-                if (nowADate == SevenCountDate)
+                string nowDate = GameManager.Instance.GetTime(false).ToString("yyyyMMdd");
+                if (nowDate == SevenCountDate)
                 {
                     return true;
                 }
