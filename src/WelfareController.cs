@@ -80,7 +80,7 @@ public class WelfareController
     }
 
 
-    private string LastestSignInDate
+    private string LatestSignInDate
     {
         get
         {
@@ -150,7 +150,7 @@ public class WelfareController
     /// <returns></returns>
     public bool CanSignIn(string date)
     {
-        return date != LastestSignInDate;
+        return date != LatestSignInDate;
     }
 
     /// <summary>
@@ -160,7 +160,7 @@ public class WelfareController
     /// <returns></returns>
     public Reward GetReward(string date)
     {
-        LastestSignInDate = date;
+        LatestSignInDate = date;
         SignInDayCount++;
 
         int temp = SignInDayCount % welfareList.Count;
