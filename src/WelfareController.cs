@@ -115,8 +115,7 @@ public class WelfareController
         int temp = (SignInDayCount - count) % welfareList.Count;
         int round = temp / welfareRound;
        
-        var tempList = welfareList.GetRange(round * welfareRound, welfareRound);      
-        return tempList;
+        return welfareList.GetRange(round * welfareRound, welfareRound);
     }
 
     /// <summary>
