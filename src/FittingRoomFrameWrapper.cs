@@ -646,7 +646,7 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
             isLock = false;
         });
 
-        var tweenMove02 = temp.transform.DOMove(posInFittingRoom + new Vector3(isleft ? 2 : -2, 0f, 0f), 0.2f).SetDelay(0.35f);
+        temp.transform.DOMove(posInFittingRoom + new Vector3(isleft ? 2 : -2, 0f, 0f), 0.2f).SetDelay(0.35f);
 
         QuickSwipe quickSwipe = role.GetComponent<QuickSwipe>();
         quickSwipe.enabled = true;
