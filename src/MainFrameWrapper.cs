@@ -221,12 +221,12 @@ public class
                 break;
 
             case "DiamondDetailBg":
-                ShopFrameWrapper.shopType = (int)ShopType.Diamond;
+                ShopFrameWrapper.shopType = ShopType.Diamond;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
 
             case "GoldDetailBg":
-                ShopFrameWrapper.shopType = (int)ShopType.Gold;
+                ShopFrameWrapper.shopType = ShopType.Gold;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
 
@@ -237,7 +237,7 @@ public class
                 break;
 
             case "ShopImgBg":
-                ShopFrameWrapper.shopType = (int)ShopType.Furniture;
+                ShopFrameWrapper.shopType = ShopType.Furniture;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
 
