@@ -253,11 +253,11 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
                 needPlay = true;
                 break;
             case "DiamondDetailBg":
-                ShopFrameWrapper.shopType = 0;
+                ShopFrameWrapper.shopType = ShopType.Diamond;
                 GameManager.Instance.AddWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
             case "GoldDetailBg":
-                ShopFrameWrapper.shopType = 1;
+                ShopFrameWrapper.shopType = ShopType.Gold;
                 GameManager.Instance.AddWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
             case ("FittingRoomRoleRightSwitchBtn"):
@@ -488,11 +488,11 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
         {
             if (totalDiamond > GameManager.Instance.TotalDiamond)
             {
-                ShopFrameWrapper.shopType = 0;
+                ShopFrameWrapper.shopType = ShopType.Diamond;
             }
             else
             {
-                ShopFrameWrapper.shopType = 1;
+                ShopFrameWrapper.shopType = ShopType.Gold;
             }
             GameManager.Instance.AddWrapper(GuiFrameID.ShopFrameWrapper);
             return false;

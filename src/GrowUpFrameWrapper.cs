@@ -194,7 +194,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
                 ClearModels();
 
                 isFromFittingRoom = false;
-                ShopFrameWrapper.shopType = 0;
+                ShopFrameWrapper.shopType = ShopType.Diamond;
 
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
@@ -206,7 +206,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
                 ClearModels();
 
                 isFromFittingRoom = false;
-                ShopFrameWrapper.shopType = 1;
+                ShopFrameWrapper.shopType = ShopType.Gold;
 
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
