@@ -339,11 +339,11 @@ public class PetController
 
     bool CheckDate(string name)
     {
-        string d = GameManager.Instance.GetTime(false).ToString("yyyyMMdd");
-        if (d.Equals(PlayerPrefs.GetString("CheckDate_" + name + GameManager.Instance.UserID, string.Empty)))
+        string date = GameManager.Instance.GetTime(false).ToString("yyyyMMdd");
+        if (date.Equals(PlayerPrefs.GetString("CheckDate_" + name + GameManager.Instance.UserID, string.Empty)))
             return true;
 
-        PlayerPrefs.SetString("CheckDate_" + name + GameManager.Instance.UserID, d);
+        PlayerPrefs.SetString("CheckDate_" + name + GameManager.Instance.UserID, date);
         return false;
     }
 }
