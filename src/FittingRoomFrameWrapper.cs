@@ -44,7 +44,7 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
     public static int equipType = 0;
     private float moveTime = 0.3f;
 
-    private GameObject fittingRoomCamear;
+    private GameObject fittingRoomCamera;
 
     public RectTransform leftArrow;
     public RectTransform rigthArrow;
@@ -68,17 +68,17 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
 
         if (growUpRole == null)
         {
-            growUpRole = CrateRole();
+            growUpRole = CreateRole();
             GameManager.Instance.EquipAll(growUpRole);
         }
 
-        fittingRoomCamear = GameObject.FindGameObjectWithTag("GrowUpRoleCamera");
-        if (fittingRoomCamear == null)
+        fittingRoomCamera = GameObject.FindGameObjectWithTag("GrowUpRoleCamera");
+        if (fittingRoomCamera == null)
         {
-            fittingRoomCamear = GameManager.Instance.InitGrowUpRoleCamera();
-            fittingRoomCamear.tag = "GrowUpRoleCamera";
+            fittingRoomCamera = GameManager.Instance.InitGrowUpRoleCamera();
+            fittingRoomCamera.tag = "GrowUpRoleCamera";
         }
-        fittingRoomCamear.transform.Find("GrowUpRoleUIRoot").localPosition = new Vector3(0, 93.6f, 186.4f);
+        fittingRoomCamera.transform.Find("GrowUpRoleUIRoot").localPosition = new Vector3(0, 93.6f, 186.4f);
 
         InitRolePosition();
 
@@ -253,11 +253,11 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
                 needPlay = true;
                 break;
             case "DiamondDetailBg":
-                ShopFrameWrapper.shopType = 0;
+                ShopFrameWrapper.shopType = ShopType.Diamond;
                 GameManager.Instance.AddWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
             case "GoldDetailBg":
-                ShopFrameWrapper.shopType = 1;
+                ShopFrameWrapper.shopType = ShopType.Gold;
                 GameManager.Instance.AddWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
             case ("FittingRoomRoleRightSwitchBtn"):
@@ -488,11 +488,11 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
         {
             if (totalDiamond > GameManager.Instance.TotalDiamond)
             {
-                ShopFrameWrapper.shopType = 0;
+                ShopFrameWrapper.shopType = ShopType.Diamond;
             }
             else
             {
-                ShopFrameWrapper.shopType = 1;
+                ShopFrameWrapper.shopType = ShopType.Gold;
             }
             GameManager.Instance.AddWrapper(GuiFrameID.ShopFrameWrapper);
             return false;
@@ -609,7 +609,7 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
         fittingRoomRightToggles.SetActive(true);
     }
 
-    private GameObject CrateRole()
+    private GameObject CreateRole()
     {
         int index = GameManager.Instance.CurRoleID;
         GameObject obj = Instantiate(allModelList[index], Vector3.zero, Quaternion.Euler(new Vector3(0, 180, 0))) as GameObject;
@@ -646,7 +646,7 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
             isLock = false;
         });
 
-        var tweenMove02 = temp.transform.DOMove(posInFittingRoom + new Vector3(isleft ? 2 : -2, 0f, 0f), 0.2f).SetDelay(0.35f);
+        temp.transform.DOMove(posInFittingRoom + new Vector3(isleft ? 2 : -2, 0f, 0f), 0.2f).SetDelay(0.35f);
 
         QuickSwipe quickSwipe = role.GetComponent<QuickSwipe>();
         quickSwipe.enabled = true;
@@ -663,6 +663,6 @@ public class FittingRoomFrameWrapper : GuiFrameWrapper
     {
         Debug.Log("销毁" + growUpRole);
         UnityEngine.Object.Destroy(growUpRole);
-        UnityEngine.Object.Destroy(fittingRoomCamear);
+        UnityEngine.Object.Destroy(fittingRoomCamera);
     }
 }

@@ -95,7 +95,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
         RefreshGold();
         RefreshDiamond();
 
-        GameManager.Instance.onGrowUpInfoChanged += OnGroupChange;
+        GameManager.Instance.onGrowUpInfoChanged += OnGrowUpInfoChanged;
         GameManager.Instance.onGoldChanged += RefreshGold;
         GameManager.Instance.onDiamondChanged += RefreshDiamond;
         GameManager.Instance.onPlayerClicked += OnPlayerClicked;
@@ -115,7 +115,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
     {
         GameManager.Instance.onGoldChanged -= RefreshGold;
         GameManager.Instance.onDiamondChanged -= RefreshDiamond;
-        GameManager.Instance.onGrowUpInfoChanged -= OnGroupChange;
+        GameManager.Instance.onGrowUpInfoChanged -= OnGrowUpInfoChanged;
         GameManager.Instance.onPlayerClicked -= OnPlayerClicked;
     }
 
@@ -156,13 +156,13 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
         Text growUp_Role = gameObjectDict["GrowUpToggle_Role_Text"].GetComponent<Text>();
         Text growUp_Pet = gameObjectDict["GrowUpToggle_Pet_Text"].GetComponent<Text>();
         Text growUpRoleSwitchBtn_Text = gameObjectDict["GrowUpRoleSwitchBtn_Text"].GetComponent<Text>();
-        Text growUpTiteText = gameObjectDict["GrowUpEquipSuitTip"].GetComponent<Text>();
+        Text growUpEquipSuitTip = gameObjectDict["GrowUpEquipSuitTip"].GetComponent<Text>();
         Text rebuyBtn_Text = gameObjectDict["RebuyBtn_Tip"].GetComponent<Text>();
 
         GameManager.Instance.InitText(growUp_Role, "Text_00078");
         GameManager.Instance.InitText(growUp_Pet, "Text_00079");
         GameManager.Instance.InitText(growUpRoleSwitchBtn_Text, "Text_22216");
-        GameManager.Instance.InitText(growUpTiteText, "Text_00081");
+        GameManager.Instance.InitText(growUpEquipSuitTip, "Text_00081");
         GameManager.Instance.InitText(rebuyBtn_Text, "Text_00152");
 
 
@@ -194,7 +194,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
                 ClearModels();
 
                 isFromFittingRoom = false;
-                ShopFrameWrapper.shopType = 0;
+                ShopFrameWrapper.shopType = ShopType.Diamond;
 
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
@@ -206,7 +206,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
                 ClearModels();
 
                 isFromFittingRoom = false;
-                ShopFrameWrapper.shopType = 1;
+                ShopFrameWrapper.shopType = ShopType.Gold;
 
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
@@ -564,7 +564,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
     }
 
     //更新角色信息
-    void OnGroupChange()
+    void OnGrowUpInfoChanged()
     {
         RefreshRoleRedPoint();
         RefreshPetRedPoint();
@@ -768,7 +768,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
         Vector3 target = new Vector3(0, -400.8f, 3);
 
 
-        Vector3 starScale = scaleInFittingRoom;
+        Vector3 startScale = scaleInFittingRoom;
         Vector3 endScale = Vector3.one;
 
         if (isFromFittingRoom)
@@ -777,8 +777,8 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
             start = target;
             target = tmp;
 
-            tmp = starScale;
-            starScale = endScale;
+            tmp = startScale;
+            startScale = endScale;
             endScale = tmp;
         }
 
@@ -787,7 +787,7 @@ public class GrowUpFrameWrapper : GuiFrameWrapper
         {
             time += Time.deltaTime;
             growUpRole.transform.position = Vector3.Lerp(start, target, time / moveTimeOfCamera);
-            growUpRole.transform.localScale = Vector3.Lerp(starScale, endScale, time / moveTimeOfCamera);
+            growUpRole.transform.localScale = Vector3.Lerp(startScale, endScale, time / moveTimeOfCamera);
 
             yield return null;
         }

@@ -81,7 +81,7 @@ public class
 
         GameManager.Instance.onGoldChanged += RefreshGold;
         GameManager.Instance.onDiamondChanged += RefreshDiamond;
-        GameManager.Instance.onRedPointChanged += RefreshRedPiont;
+        GameManager.Instance.onRedPointChanged += RefreshRedPoint;
         GameManager.Instance.onAdsFinished += RefreshAds;
         GameManager.Instance.onShopItemBuyFailed += ShowFailTip;
         GameManager.Instance.onShopMaskShow += ShowWelfareMask;
@@ -101,7 +101,7 @@ public class
             CommonTool.GetComponentsContainName<RewardItem>(missionCompleteRewardContentBg, "RewardItem");
 
         RefreshAds();
-        RefreshRedPiont();
+        RefreshRedPoint();
         StartCoroutine(PlayGrowupAnimation());
         ChangeGrowUpImage();
     }
@@ -111,7 +111,7 @@ public class
         GameManager.Instance.onGoldChanged -= RefreshGold;
         GameManager.Instance.onDiamondChanged -= RefreshDiamond;
         GameManager.Instance.onMissionRewardReceived -= RefreshMissionItem;
-        GameManager.Instance.onRedPointChanged -= RefreshRedPiont;
+        GameManager.Instance.onRedPointChanged -= RefreshRedPoint;
         GameManager.Instance.onAdsFinished -= RefreshAds;
         GameManager.Instance.onShopItemBuyFailed -= ShowFailTip;
         GameManager.Instance.onShopMaskShow -= ShowWelfareMask;
@@ -221,12 +221,12 @@ public class
                 break;
 
             case "DiamondDetailBg":
-                ShopFrameWrapper.shopType = (int)ShopType.Diamond;
+                ShopFrameWrapper.shopType = ShopType.Diamond;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
 
             case "GoldDetailBg":
-                ShopFrameWrapper.shopType = (int)ShopType.Gold;
+                ShopFrameWrapper.shopType = ShopType.Gold;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
 
@@ -237,7 +237,7 @@ public class
                 break;
 
             case "ShopImgBg":
-                ShopFrameWrapper.shopType = (int)ShopType.Furniture;
+                ShopFrameWrapper.shopType = ShopType.Furniture;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
 
@@ -562,7 +562,7 @@ public class
         Button button = advImgBg.GetComponent<Button>();
         button.interactable = GameManager.Instance.MainAdsRewardCount < 8;
     }
-    private void RefreshRedPiont()
+    private void RefreshRedPoint()
     {
         missionRedPoint.SetActive(GameManager.Instance.MissionRedPoint);
         welfareRedPoint.SetActive(GameManager.Instance.CanSignIn ||

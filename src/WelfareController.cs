@@ -68,8 +68,8 @@ public class WelfareController
         {
             if (SignInDayCount % welfareRound == 0)
             {
-                string nowADate = GameManager.Instance.GetTime(false).ToString("yyyyMMdd");
-                if (nowADate == SevenCountDate)
+                string nowDate = GameManager.Instance.GetTime(false).ToString("yyyyMMdd");
+                if (nowDate == SevenCountDate)
                 {
                     return true;
                 }
@@ -80,7 +80,7 @@ public class WelfareController
     }
 
 
-    private string LastestSignInDate
+    private string LatestSignInDate
     {
         get
         {
@@ -115,8 +115,7 @@ public class WelfareController
         int temp = (SignInDayCount - count) % welfareList.Count;
         int round = temp / welfareRound;
        
-        var tempList = welfareList.GetRange(round * welfareRound, welfareRound);      
-        return tempList;
+        return welfareList.GetRange(round * welfareRound, welfareRound);
     }
 
     /// <summary>
@@ -150,7 +149,7 @@ public class WelfareController
     /// <returns></returns>
     public bool CanSignIn(string date)
     {
-        return date != LastestSignInDate;
+        return date != LatestSignInDate;
     }
 
     /// <summary>
@@ -160,7 +159,7 @@ public class WelfareController
     /// <returns></returns>
     public Reward GetReward(string date)
     {
-        LastestSignInDate = date;
+        LatestSignInDate = date;
         SignInDayCount++;
 
         int temp = SignInDayCount % welfareList.Count;
