@@ -17,16 +17,16 @@ public class SkyItem : MyMonoBehaviour
         int distance = Random.Range(3, 15);
 
         //-1 向左 1 向右
-        int swao = 0;
+        int swayDirection = 0;
         for (int i = 0; i < len; i++)
         {
             var item = GameObject.Instantiate(prefab, transform);
             Vector3 p = Vector3.zero;
-            if (swao == -1)
+            if (swayDirection == -1)
             {
                 p.x = -1.5f;
             }
-            if (swao == 1)
+            if (swayDirection == 1)
             {
                 p.x = 1.5f;
             }
@@ -39,28 +39,28 @@ public class SkyItem : MyMonoBehaviour
             {
                 float extraX = 0;
                 //加1换侧
-                if (swao == 0)
+                if (swayDirection == 0)
                 {
                     var rad = Random.Range(0, 2);
                     if (rad == 0)
                     {
-                        swao = -1;
+                        swayDirection = -1;
                         extraX = -1f;
                     }
                     else
                     {
-                        swao = 1;
+                        swayDirection = 1;
                         extraX = 1f;
                     }
                 }
-                else if (swao == -1)
+                else if (swayDirection == -1)
                 {
-                    swao = 0;
+                    swayDirection = 0;
                     extraX = -1f;
                 }
-                else if (swao == 1)
+                else if (swayDirection == 1)
                 {
-                    swao = 0;
+                    swayDirection = 0;
                     extraX = 1f;
                 }
 
