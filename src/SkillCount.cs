@@ -79,13 +79,13 @@ public class SkillCount : MonoBehaviour
 
     IEnumerator StartCountDistance()
     {
-        float distace = totalDistance;
+        float distance = totalDistance;
         float lastDistance = GameManager.Instance.distance;
         while (totalDistance > 0)
         {
             totalDistance -= GameManager.Instance.distance - lastDistance;
             lastDistance = GameManager.Instance.distance;
-            rate = totalDistance / distace;
+            rate = totalDistance / distance;
             skillCountBar.fillAmount = rate;
             yield return null;
         }
