@@ -8,18 +8,18 @@ namespace Taltelio.Creative
 		// Use this for initialization
 		void Start ()
 		{
-			updatePostion ();
+			updatePosition ();
 		}
 
 		// Update is called once per frame
 		void LateUpdate ()
 		{
 		
-			updatePostion ();
+			updatePosition ();
 
 		}
 
-		void updatePostion ()
+		void updatePosition ()
 		{
 		
 
