@@ -98,11 +98,11 @@ public class RaceController : MonoBehaviour
     {
         Transform transformObj = Camera.main.transform;
         Vector3 targetPos = new Vector3(0, 3, -5.5f);
-        Vector3 targetEurleAngle = new Vector3(5, 0, 0);
+        Vector3 targetEulerAngle = new Vector3(5, 0, 0);
 
         float duration = 1f;
 
-        Quaternion targetRotation = Quaternion.Euler(targetEurleAngle);
+        Quaternion targetRotation = Quaternion.Euler(targetEulerAngle);
         float angle = Quaternion.Angle(targetRotation, transformObj.rotation);
         float distance = Vector3.Distance(targetPos, transformObj.position);
 
