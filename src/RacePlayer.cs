@@ -18,7 +18,7 @@ public class RacePlayer : MonoBehaviour
 
     public int raceTime { get; private set; }
 
-    float _tempSprinEnergy = 0.0f;
+    float _tempSprintEnergy = 0.0f;
 
     float timeTouch;
 
@@ -59,14 +59,14 @@ public class RacePlayer : MonoBehaviour
     {
         get
         {
-            return _tempSprinEnergy;
+            return _tempSprintEnergy;
         }
         set
         {
-            _tempSprinEnergy = value;
-            if (_tempSprinEnergy > setting.sprintEnergyMax)
+            _tempSprintEnergy = value;
+            if (_tempSprintEnergy > setting.sprintEnergyMax)
             {
-                _tempSprinEnergy = setting.sprintEnergyMax;
+                _tempSprintEnergy = setting.sprintEnergyMax;
             }
         }
     }
