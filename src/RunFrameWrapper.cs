@@ -23,7 +23,7 @@ public class RunFrameWrapper : GuiFrameWrapper
 
     private int[] tempCount;
 
-    private float speedTmep;
+    private float speedTemp;
 
     private float curvedTime;//曲面变换时间
 
@@ -71,7 +71,7 @@ public class RunFrameWrapper : GuiFrameWrapper
     {
         get
         {
-            float speed = speedTmep;
+            float speed = speedTemp;
             if (speed >= 8 && speed <= 10)
             {
                 return 120f;
@@ -167,25 +167,25 @@ public class RunFrameWrapper : GuiFrameWrapper
                     return;
                 }  
 
-                speedTmep = starterSpeed;
-                for (float d = SpeedAddEveryDistance; d <= GameManager.Instance.distance && speedTmep < speedMax; d += SpeedAddEveryDistance)
+                speedTemp = starterSpeed;
+                for (float d = SpeedAddEveryDistance; d <= GameManager.Instance.distance && speedTemp < speedMax; d += SpeedAddEveryDistance)
                 {
-                    speedTmep += speedAdd;
+                    speedTemp += speedAdd;
                 }
 
-                if (speedTmep > speedMax)
+                if (speedTemp > speedMax)
                 {
-                    speedTmep = speedMax;
+                    speedTemp = speedMax;
                 }
 
-                speedTmep *= recoveryFactor;
+                speedTemp *= recoveryFactor;
 
-                if (speedTmep < starterSpeed)
+                if (speedTemp < starterSpeed)
                 {
-                    speedTmep = starterSpeed;
+                    speedTemp = starterSpeed;
                 }
 
-                GameManager.Instance.speed = speedTmep;
+                GameManager.Instance.speed = speedTemp;
             }
         }
     }
