@@ -36,7 +36,7 @@ public class PlayerController : MonoBehaviour
     private GameObject magnet; // 磁铁
     private Vector3 moveDir; // 角色移动方向
     private Animator animator; // 角色动画机
-    private Animator cloudAniamtor; // 云动画机
+    private Animator cloudAnimator; // 云动画机
     private CharacterController characterController; // 角色控制器
 
     private Position positionStand; // 站位
@@ -126,9 +126,9 @@ public class PlayerController : MonoBehaviour
         CancelTouch();
         StopAllCoroutines();
         gameObject.SetActive(true);
-        if (cloudAniamtor)
+        if (cloudAnimator)
         {
-            Destroy(cloudAniamtor.gameObject);
+            Destroy(cloudAnimator.gameObject);
         }
         ChangePlayerStatus(AniStatus.Run, true);
         StartCoroutine(UpdateAction());
@@ -578,12 +578,12 @@ public class PlayerController : MonoBehaviour
         GameManager.Instance.ShowHighGold(true);
         StartCoroutine("CancelFly");
         ChangePlayerStatus(AniStatus.FlyStart);
-        if (cloudAniamtor)
+        if (cloudAnimator)
         {
-            Destroy(cloudAniamtor.gameObject);
+            Destroy(cloudAnimator.gameObject);
         }
         GameObject instanceClound = Instantiate(Resources.Load("Pattern/Cloud"), transform) as GameObject;
-        cloudAniamtor = instanceClound.GetComponent<Animator>();   
+        cloudAnimator = instanceClound.GetComponent<Animator>();   
         isFly = true;
     }
 
@@ -614,7 +614,7 @@ public class PlayerController : MonoBehaviour
             yield return 0;
         }
         ChangePlayerStatus(AniStatus.FlyEnd);
-        cloudAniamtor.SetBool("FlyEnd", true);
+        cloudAnimator.SetBool("FlyEnd", true);
         GameManager.Instance.ShowHighGold(false);
         isFly = false;
     }
