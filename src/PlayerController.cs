@@ -155,16 +155,16 @@ public class PlayerController : MonoBehaviour
 
     private Position PlayerPositionOnDead()
     {
-        float postitinX = transform.position.x;
-        if (postitinX >= -0.9f && postitinX <= 0.9f)
+        float positionX = transform.position.x;
+        if (positionX >= -0.9f && positionX <= 0.9f)
         {
             return Position.Middle;
         }
-        else if (postitinX > 0.9f)
+        else if (positionX > 0.9f)
         {
             return Position.Right;
         }
-        else if (postitinX < -0.9f)
+        else if (positionX < -0.9f)
         {
             return Position.Left;
         }
