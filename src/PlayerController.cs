@@ -246,7 +246,7 @@ public class PlayerController : MonoBehaviour
             }
             if (directInput == DirectionInput.Up && jumpSecond)
             {
-                JumpSeccond();
+                JumpSecond();
                 jumpSecond = false;
             }
         }
@@ -278,7 +278,7 @@ public class PlayerController : MonoBehaviour
     }
 
     // 二段跳
-    private void JumpSeccond()
+    private void JumpSecond()
     {
         ChangePlayerStatus(AniStatus.Roll);
         moveDir.y += jumpValue * 1.15f;
