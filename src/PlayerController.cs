@@ -582,8 +582,8 @@ public class PlayerController : MonoBehaviour
         {
             Destroy(cloudAnimator.gameObject);
         }
-        GameObject instanceClound = Instantiate(Resources.Load("Pattern/Cloud"), transform) as GameObject;
-        cloudAnimator = instanceClound.GetComponent<Animator>();   
+        GameObject instanceCloud = Instantiate(Resources.Load("Pattern/Cloud"), transform) as GameObject;
+        cloudAnimator = instanceCloud.GetComponent<Animator>();   
         isFly = true;
     }
 
