@@ -89,7 +89,7 @@ public class PrepareFrameWrapper : GuiFrameWrapper
     {
         base.OnButtonClick(btn);
 
-        bool flag = false;
+        bool isPlaySound = false;
 
         switch (btn.name)
         {
@@ -100,7 +100,7 @@ public class PrepareFrameWrapper : GuiFrameWrapper
             case "CloseTip":
                 fastOpenBoxTipBg.SetActive(false);
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isPlaySound = true;
                 break;
             case "FastOpenAdvBtn":
                 GameManager.Instance.FastOpenBoxWithAdv();
@@ -127,14 +127,14 @@ public class PrepareFrameWrapper : GuiFrameWrapper
             case "Back2Main":
                 GameManager.Instance.SwitchWrapper(GuiFrameID.Null);
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isPlaySound = true;
                 break;
             default:
                 MyDebug.LogYellow("Can not find Button: " + btn.name);
                 break;
         }
 
-        if (!flag)
+        if (!isPlaySound)
         {
             GameManager.Instance.PlaySound(AudioID.ClickButton);
         }

@@ -130,7 +130,7 @@ public class ResultFrameWrapper : GuiFrameWrapper
     {
         base.OnButtonClick(btn);
 
-        bool flag = false;
+        bool isPlaySound = false;
         switch (btn.name)
         {
             case "RestartBtn":
@@ -140,13 +140,13 @@ public class ResultFrameWrapper : GuiFrameWrapper
             case "Back2MainBtn":
                 GameManager.Instance.GoToPlayground(false);
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isPlaySound = true;
                 break;
 
             case "AdvCancelBtn":
                 advContentBg.SetActive(false);
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isPlaySound = true;
                 break;
 
             case "AdvConfirmBtn":
@@ -166,7 +166,7 @@ public class ResultFrameWrapper : GuiFrameWrapper
                 break;
         }
 
-        if (!flag)
+        if (!isPlaySound)
         {
             GameManager.Instance.PlaySound(AudioID.ClickButton);
         }
