@@ -111,11 +111,11 @@ public class PrepareFrameWrapper : GuiFrameWrapper
                 fastOpenBoxTipBg.SetActive(false);
                 break;
             case "DiamondDetailBg":
-                ShopFrameWrapper.shopType = 0;
+                ShopFrameWrapper.shopType = ShopType.Diamond;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
             case "GoldDetailBg":
-                ShopFrameWrapper.shopType = 1;
+                ShopFrameWrapper.shopType = ShopType.Gold;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
             case "InvincibleToggleMask":
