@@ -53,7 +53,7 @@ public class ResultFrameWrapper : GuiFrameWrapper
         Animator anim = curRole.GetComponent<Animator>();
         if (anim)
         {
-            anim.SetInteger(aniStatus_Hash, 12);
+            anim.SetInteger(aniStatus_Hash, (int)AniStatus.Win01);
         }
 
         //摄像机位置
