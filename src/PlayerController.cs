@@ -751,7 +751,7 @@ public class PlayerController : MonoBehaviour
         {
             ChangePlayerStatus(AniStatus.TouchRight);
             positionStand += 1;
-            if ((int)positionStand > 2)
+            if (positionStand > Position.Right)
             {
                 positionStand = Position.Right;
             }
@@ -760,7 +760,7 @@ public class PlayerController : MonoBehaviour
         {
             ChangePlayerStatus(AniStatus.TouchLeft);
             positionStand -= 1;
-            if ((int)positionStand < 0)
+            if (positionStand < Position.Left)
             {
                 positionStand = Position.Left;
             }
