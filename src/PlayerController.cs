@@ -384,7 +384,7 @@ public class PlayerController : MonoBehaviour
             {
                 UIFade.FadeIn(1f, () =>
                 {
-                    GameManager.Instance.SwitchTrackTheme(0);
+                    GameManager.Instance.SwitchTrackTheme((int)Theme.City);
                     UIFade.FadeOut(1f, null);
                 });
             }
@@ -392,7 +392,7 @@ public class PlayerController : MonoBehaviour
             {
                 UIFade.FadeIn(1f, () =>
                 {
-                    GameManager.Instance.SwitchTrackTheme(1);
+                    GameManager.Instance.SwitchTrackTheme((int)Theme.Park);
                     UIFade.FadeOut(1f, null);
                 });
             }
