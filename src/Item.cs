@@ -35,7 +35,7 @@ public class Item : MonoBehaviour
             return;
         }
 
-        GameObject effect = (GameObject)Instantiate(prefab, GameManager.Instance.PlayerCtrl.transform.position, Quaternion.identity);
+        GameObject effect = Instantiate(prefab, GameManager.Instance.PlayerCtrl.transform.position, Quaternion.identity);
         effect.transform.parent = GameManager.Instance.PlayerCtrl.transform;
         effect.transform.localPosition = new Vector3(effect.transform.localPosition.x,
                        effect.transform.localPosition.y + 0.5f, effect.transform.localPosition.z);
