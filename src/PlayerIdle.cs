@@ -9,7 +9,6 @@ public class PlayerIdle : StateMachineBehaviour
     private readonly int idleStatus_Hash = Animator.StringToHash("IdleStatus");
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        int random_status = Random.Range(0, 2);
-        animator.SetInteger(idleStatus_Hash, random_status);
+        animator.SetInteger(idleStatus_Hash, Random.Range(0, 2));
     }
 }

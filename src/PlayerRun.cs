@@ -33,8 +33,7 @@ public class PlayerRun : StateMachineBehaviour
             animator.SetFloat(runSpeed_Hash, ((GameManager.Instance.speed - starterSpeed) * 0.1f + 1.0f));
         }
         else if (racePlayer) {
-            float value = racePlayer.GetSpeedFactor();
-            animator.SetFloat(runSpeed_Hash, value);
+            animator.SetFloat(runSpeed_Hash, racePlayer.GetSpeedFactor());
         }
         if (stateInfo.normalizedTime >= 0.95f && once) {
             once = false;

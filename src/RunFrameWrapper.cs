@@ -475,8 +475,7 @@ public class RunFrameWrapper : GuiFrameWrapper
     {
         revivalContentBg.SetActive(true);
         StopCoroutine("TransitionCurve");
-        string tip = GameManager.Instance.GetLanguage("Text_00136");
-        GameManager.Instance.InitText(revivalTip_Text, tip);
+        GameManager.Instance.InitText(revivalTip_Text, GameManager.Instance.GetLanguage("Text_00136"));
         RevivalDiamond_Text.text = "X" + GetRevivalDiamond();
         revivalFreeBtnMask.SetActive(!GameManager.Instance.IsAdsReady || revivalCount > 0);
         StartCoroutine("StartCountDown");

@@ -371,8 +371,7 @@ public class UIRace : MyMonoBehaviour
         // Outside the Racing state, the timer freezes at its last value.
         if (RaceController.Instance.currentState == RaceState.Racing)
         {
-            string curTime = FormatTime(RaceController.Instance.currentFrame);
-            txtRaceTime.text = curTime;
+            txtRaceTime.text = FormatTime(RaceController.Instance.currentFrame);
 
             miniMap.UpdatePosition(RaceController.Instance.racePlayers);
         }
