@@ -59,8 +59,7 @@ public class Item : MonoBehaviour
 
         if (groundCollider)
         {
-            Collider collider = racePlayer.GetComponent<Collider>();
-            Physics.IgnoreCollision(collider, groundCollider);
+            Physics.IgnoreCollision(racePlayer.GetComponent<Collider>(), groundCollider);
         }
     }
 

@@ -574,8 +574,7 @@ public class RacePlayer : MonoBehaviour
                 {
                     //记录输入
                     activeInput = false;
-                    var ipt = DirectionAngleInput(touch.position - startPos);
-                    RecordInput(frame, ipt);
+                    RecordInput(frame, DirectionAngleInput(touch.position - startPos));
                 }
             }
             else if (touch.phase == TouchPhase.Ended)
@@ -583,8 +582,7 @@ public class RacePlayer : MonoBehaviour
                 if (activeInput)
                 {
                     activeInput = false;
-                    var ipt = DirectionAngleInput(touch.position - startPos);
-                    RecordInput(frame, ipt);
+                    RecordInput(frame, DirectionAngleInput(touch.position - startPos));
                 }
             }
         }
