@@ -46,8 +46,7 @@ public class ResultFrameWrapper : GuiFrameWrapper
         advResultText.text = GameManager.Instance.gold + " x 2";
 
         //玩家跑步模型
-        Object obj = GameManager.Instance.GetCurRoleModel();
-        curRole = Instantiate(obj, resultRolePos, Quaternion.Euler(new Vector3(0, 180, 0))) as GameObject;
+        curRole = Instantiate(GameManager.Instance.GetCurRoleModel(), resultRolePos, Quaternion.Euler(new Vector3(0, 180, 0))) as GameObject;
         GameManager.Instance.EquipAll(curRole);
 
         Animator anim = curRole.GetComponent<Animator>();

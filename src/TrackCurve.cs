@@ -45,7 +45,6 @@ public class TrackCurve : MyMonoBehaviour {
 
     [InspectorButton("reset curve")]
     private void Reset() {
-        Vector4 curOffset = Vector4.zero;
-        Shader.SetGlobalVector("_QOffset", curOffset);
+        Shader.SetGlobalVector("_QOffset", Vector4.zero);
     }
 }

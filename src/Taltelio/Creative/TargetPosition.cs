@@ -26,9 +26,7 @@ namespace Taltelio.Creative
 			if (PositionTarget == null) {
 				return;
 			}
-			Vector3 newPos = PositionTarget.transform.position;
-
-			this.transform.position = newPos;
+			this.transform.position = PositionTarget.transform.position;
 
 
 		}
