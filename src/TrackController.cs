@@ -243,7 +243,7 @@ public class TrackController : MyMonoBehaviour, ITrack {
         for (int i = 0; i < buildingPatterns.Count; i++) {
             Theme _theme = buildingPatterns[i].theme;
             if (!themeBuildingPatterns.ContainsKey(_theme)) {
-                var pats = buildingPatterns.FindAll(Item => Item.theme == _theme);
+                var pats = buildingPatterns.FindAll(item => item.theme == _theme);
                 themeBuildingPatterns.Add(_theme, pats);
             }
         }
