@@ -451,24 +451,24 @@ public class PlayerController : MonoBehaviour
     // 通过角度计算角色输入方向
     private void DirectionAngleInput()
     {
-        float tempValue = CommonTool.GetAngle(direction);
-        if (tempValue >= 0f && tempValue <= 45f) // 右
+        float angle = CommonTool.GetAngle(direction);
+        if (angle >= 0f && angle <= 45f) // 右
         {
             directInput = DirectionInput.Right;
         }
-        else if (tempValue > 45f && tempValue < 135f) // 上
+        else if (angle > 45f && angle < 135f) // 上
         {
             directInput = DirectionInput.Up;
         }
-        else if (tempValue >= 135f && tempValue <= 225f) // 左
+        else if (angle >= 135f && angle <= 225f) // 左
         {
             directInput = DirectionInput.Left;
         }
-        else if (tempValue > 225f && tempValue < 315f) // 下
+        else if (angle > 225f && angle < 315f) // 下
         {
             directInput = DirectionInput.Down;
         }
-        else if (tempValue >= 315f && tempValue < 360f) // 右
+        else if (angle >= 315f && angle < 360f) // 右
         {
             directInput = DirectionInput.Right;
         }
