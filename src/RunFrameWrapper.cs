@@ -442,8 +442,7 @@ public class RunFrameWrapper : GuiFrameWrapper
         while (transitionTime < totalTime - 0.1f && GameManager.Instance.life > 0)
         {
             transitionTime += Time.deltaTime;
-            Vector4 temp = Vector4.Lerp(curOffset, nextOffset, transitionTime / (totalTime - 0.1f));
-            Shader.SetGlobalVector("_QOffset", temp);
+            Shader.SetGlobalVector("_QOffset", Vector4.Lerp(curOffset, nextOffset, transitionTime / (totalTime - 0.1f)));
             yield return null;
         }
     }

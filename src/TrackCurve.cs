@@ -31,8 +31,7 @@ public class TrackCurve : MyMonoBehaviour {
         while (transitionTime < totalTime - 0.1f) {
             if (isPause == false) {
                 transitionTime += Time.deltaTime;
-                Vector4 temp = Vector4.Lerp(curOffset, nextOffset, transitionTime / (totalTime - 0.1f));
-                Shader.SetGlobalVector("_QOffset", temp);
+                Shader.SetGlobalVector("_QOffset", Vector4.Lerp(curOffset, nextOffset, transitionTime / (totalTime - 0.1f)));
             }
 
             yield return null;
