@@ -61,8 +61,7 @@ public class ItemThemeEntry : Item
         float vSpeed = moveUpHeight / duration;
         while (duration > 0)
         {
-            float y = vSpeed * Time.deltaTime;
-            moveUp_.Translate(0f, y, 0f);
+            moveUp_.Translate(0f, vSpeed * Time.deltaTime, 0f);
             duration -= Time.deltaTime;
             yield return null;
         }

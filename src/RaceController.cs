@@ -183,8 +183,7 @@ public class RaceController : MonoBehaviour
 
         for (int i = 0; i < 3; i++) {
             if (i > 0) {
-                float time = UnityEngine.Random.Range(1f, 2f);
-                yield return new WaitForSeconds(time);
+                yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 2f));
             }
             RacePlayer racer = MakeRacePlayer(i == 0);
             if (req.isSuccess) {
