@@ -36,7 +36,7 @@ public class PlayerController : MonoBehaviour
     private GameObject magnet; // 磁铁
     private Vector3 moveDir; // 角色移动方向
     private Animator animator; // 角色动画机
-    private Animator cloudAniamtor; // 云动画机
+    private Animator cloudAnimator; // 云动画机
     private CharacterController characterController; // 角色控制器
 
     private Position positionStand; // 站位
@@ -126,9 +126,9 @@ public class PlayerController : MonoBehaviour
         CancelTouch();
         StopAllCoroutines();
         gameObject.SetActive(true);
-        if (cloudAniamtor)
+        if (cloudAnimator)
         {
-            Destroy(cloudAniamtor.gameObject);
+            Destroy(cloudAnimator.gameObject);
         }
         ChangePlayerStatus(AniStatus.Run, true);
         StartCoroutine(UpdateAction());
@@ -155,16 +155,16 @@ public class PlayerController : MonoBehaviour
 
     private Position PlayerPositionOnDead()
     {
-        float postitinX = transform.position.x;
-        if (postitinX >= -0.9f && postitinX <= 0.9f)
+        float positionX = transform.position.x;
+        if (positionX >= -0.9f && positionX <= 0.9f)
         {
             return Position.Middle;
         }
-        else if (postitinX > 0.9f)
+        else if (positionX > 0.9f)
         {
             return Position.Right;
         }
-        else if (postitinX < -0.9f)
+        else if (positionX < -0.9f)
         {
             return Position.Left;
         }
@@ -246,7 +246,7 @@ public class PlayerController : MonoBehaviour
             }
             if (directInput == DirectionInput.Up && jumpSecond)
             {
-                JumpSeccond();
+                JumpSecond();
                 jumpSecond = false;
             }
         }
@@ -278,7 +278,7 @@ public class PlayerController : MonoBehaviour
     }
 
     // 二段跳
-    private void JumpSeccond()
+    private void JumpSecond()
     {
         ChangePlayerStatus(AniStatus.Roll);
         moveDir.y += jumpValue * 1.15f;
@@ -384,7 +384,7 @@ public class PlayerController : MonoBehaviour
             {
                 UIFade.FadeIn(1f, () =>
                 {
-                    GameManager.Instance.SwitchTrackTheme(0);
+                    GameManager.Instance.SwitchTrackTheme((int)Theme.City);
                     UIFade.FadeOut(1f, null);
                 });
             }
@@ -392,7 +392,7 @@ public class PlayerController : MonoBehaviour
             {
                 UIFade.FadeIn(1f, () =>
                 {
-                    GameManager.Instance.SwitchTrackTheme(1);
+                    GameManager.Instance.SwitchTrackTheme((int)Theme.Park);
                     UIFade.FadeOut(1f, null);
                 });
             }
@@ -451,24 +451,24 @@ public class PlayerController : MonoBehaviour
     // 通过角度计算角色输入方向
     private void DirectionAngleInput()
     {
-        float tempValue = CommonTool.GetAngle(direction);
-        if (tempValue >= 0f && tempValue <= 45f) // 右
+        float angle = CommonTool.GetAngle(direction);
+        if (angle >= 0f && angle <= 45f) // 右
         {
             directInput = DirectionInput.Right;
         }
-        else if (tempValue > 45f && tempValue < 135f) // 上
+        else if (angle > 45f && angle < 135f) // 上
         {
             directInput = DirectionInput.Up;
         }
-        else if (tempValue >= 135f && tempValue <= 225f) // 左
+        else if (angle >= 135f && angle <= 225f) // 左
         {
             directInput = DirectionInput.Left;
         }
-        else if (tempValue > 225f && tempValue < 315f) // 下
+        else if (angle > 225f && angle < 315f) // 下
         {
             directInput = DirectionInput.Down;
         }
-        else if (tempValue >= 315f && tempValue < 360f) // 右
+        else if (angle >= 315f && angle < 360f) // 右
         {
             directInput = DirectionInput.Right;
         }
@@ -578,12 +578,12 @@ public class PlayerController : MonoBehaviour
         GameManager.Instance.ShowHighGold(true);
         StartCoroutine("CancelFly");
         ChangePlayerStatus(AniStatus.FlyStart);
-        if (cloudAniamtor)
+        if (cloudAnimator)
         {
-            Destroy(cloudAniamtor.gameObject);
+            Destroy(cloudAnimator.gameObject);
         }
-        GameObject instanceClound = Instantiate(Resources.Load("Pattern/Cloud"), transform) as GameObject;
-        cloudAniamtor = instanceClound.GetComponent<Animator>();   
+        GameObject instanceCloud = Instantiate(Resources.Load("Pattern/Cloud"), transform) as GameObject;
+        cloudAnimator = instanceCloud.GetComponent<Animator>();   
         isFly = true;
     }
 
@@ -614,7 +614,7 @@ public class PlayerController : MonoBehaviour
             yield return 0;
         }
         ChangePlayerStatus(AniStatus.FlyEnd);
-        cloudAniamtor.SetBool("FlyEnd", true);
+        cloudAnimator.SetBool("FlyEnd", true);
         GameManager.Instance.ShowHighGold(false);
         isFly = false;
     }
@@ -751,7 +751,7 @@ public class PlayerController : MonoBehaviour
         {
             ChangePlayerStatus(AniStatus.TouchRight);
             positionStand += 1;
-            if ((int)positionStand > 2)
+            if (positionStand > Position.Right)
             {
                 positionStand = Position.Right;
             }
@@ -760,7 +760,7 @@ public class PlayerController : MonoBehaviour
         {
             ChangePlayerStatus(AniStatus.TouchLeft);
             positionStand -= 1;
-            if ((int)positionStand < 0)
+            if (positionStand < Position.Left)
             {
                 positionStand = Position.Left;
             }

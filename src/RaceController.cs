@@ -98,11 +98,11 @@ public class RaceController : MonoBehaviour
     {
         Transform transformObj = Camera.main.transform;
         Vector3 targetPos = new Vector3(0, 3, -5.5f);
-        Vector3 targetEurleAngle = new Vector3(5, 0, 0);
+        Vector3 targetEulerAngle = new Vector3(5, 0, 0);
 
         float duration = 1f;
 
-        Quaternion targetRotation = Quaternion.Euler(targetEurleAngle);
+        Quaternion targetRotation = Quaternion.Euler(targetEulerAngle);
         float angle = Quaternion.Angle(targetRotation, transformObj.rotation);
         float distance = Vector3.Distance(targetPos, transformObj.position);
 
@@ -183,8 +183,7 @@ public class RaceController : MonoBehaviour
 
         for (int i = 0; i < 3; i++) {
             if (i > 0) {
-                float time = UnityEngine.Random.Range(1f, 2f);
-                yield return new WaitForSeconds(time);
+                yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 2f));
             }
             RacePlayer racer = MakeRacePlayer(i == 0);
             if (req.isSuccess) {

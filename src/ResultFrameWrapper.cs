@@ -46,14 +46,13 @@ public class ResultFrameWrapper : GuiFrameWrapper
         advResultText.text = GameManager.Instance.gold + " x 2";
 
         //玩家跑步模型
-        Object obj = GameManager.Instance.GetCurRoleModel();
-        curRole = Instantiate(obj, resultRolePos, Quaternion.Euler(new Vector3(0, 180, 0))) as GameObject;
+        curRole = Instantiate(GameManager.Instance.GetCurRoleModel(), resultRolePos, Quaternion.Euler(new Vector3(0, 180, 0))) as GameObject;
         GameManager.Instance.EquipAll(curRole);
 
         Animator anim = curRole.GetComponent<Animator>();
         if (anim)
         {
-            anim.SetInteger(aniStatus_Hash, 12);
+            anim.SetInteger(aniStatus_Hash, (int)AniStatus.Win01);
         }
 
         //摄像机位置
@@ -130,7 +129,7 @@ public class ResultFrameWrapper : GuiFrameWrapper
     {
         base.OnButtonClick(btn);
 
-        bool flag = false;
+        bool isPlaySound = false;
         switch (btn.name)
         {
             case "RestartBtn":
@@ -140,13 +139,13 @@ public class ResultFrameWrapper : GuiFrameWrapper
             case "Back2MainBtn":
                 GameManager.Instance.GoToPlayground(false);
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isPlaySound = true;
                 break;
 
             case "AdvCancelBtn":
                 advContentBg.SetActive(false);
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isPlaySound = true;
                 break;
 
             case "AdvConfirmBtn":
@@ -166,7 +165,7 @@ public class ResultFrameWrapper : GuiFrameWrapper
                 break;
         }
 
-        if (!flag)
+        if (!isPlaySound)
         {
             GameManager.Instance.PlaySound(AudioID.ClickButton);
         }

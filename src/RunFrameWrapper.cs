@@ -23,7 +23,7 @@ public class RunFrameWrapper : GuiFrameWrapper
 
     private int[] tempCount;
 
-    private float speedTmep;
+    private float speedTemp;
 
     private float curvedTime;//曲面变换时间
 
@@ -71,7 +71,7 @@ public class RunFrameWrapper : GuiFrameWrapper
     {
         get
         {
-            float speed = speedTmep;
+            float speed = speedTemp;
             if (speed >= 8 && speed <= 10)
             {
                 return 120f;
@@ -167,25 +167,25 @@ public class RunFrameWrapper : GuiFrameWrapper
                     return;
                 }  
 
-                speedTmep = starterSpeed;
-                for (float d = SpeedAddEveryDistance; d <= GameManager.Instance.distance && speedTmep < speedMax; d += SpeedAddEveryDistance)
+                speedTemp = starterSpeed;
+                for (float d = SpeedAddEveryDistance; d <= GameManager.Instance.distance && speedTemp < speedMax; d += SpeedAddEveryDistance)
                 {
-                    speedTmep += speedAdd;
+                    speedTemp += speedAdd;
                 }
 
-                if (speedTmep > speedMax)
+                if (speedTemp > speedMax)
                 {
-                    speedTmep = speedMax;
+                    speedTemp = speedMax;
                 }
 
-                speedTmep *= recoveryFactor;
+                speedTemp *= recoveryFactor;
 
-                if (speedTmep < starterSpeed)
+                if (speedTemp < starterSpeed)
                 {
-                    speedTmep = starterSpeed;
+                    speedTemp = starterSpeed;
                 }
 
-                GameManager.Instance.speed = speedTmep;
+                GameManager.Instance.speed = speedTemp;
             }
         }
     }
@@ -442,8 +442,7 @@ public class RunFrameWrapper : GuiFrameWrapper
         while (transitionTime < totalTime - 0.1f && GameManager.Instance.life > 0)
         {
             transitionTime += Time.deltaTime;
-            Vector4 temp = Vector4.Lerp(curOffset, nextOffset, transitionTime / (totalTime - 0.1f));
-            Shader.SetGlobalVector("_QOffset", temp);
+            Shader.SetGlobalVector("_QOffset", Vector4.Lerp(curOffset, nextOffset, transitionTime / (totalTime - 0.1f)));
             yield return null;
         }
     }
@@ -475,8 +474,7 @@ public class RunFrameWrapper : GuiFrameWrapper
     {
         revivalContentBg.SetActive(true);
         StopCoroutine("TransitionCurve");
-        string tip = GameManager.Instance.GetLanguage("Text_00136");
-        GameManager.Instance.InitText(revivalTip_Text, tip);
+        GameManager.Instance.InitText(revivalTip_Text, GameManager.Instance.GetLanguage("Text_00136"));
         RevivalDiamond_Text.text = "X" + GetRevivalDiamond();
         revivalFreeBtnMask.SetActive(!GameManager.Instance.IsAdsReady || revivalCount > 0);
         StartCoroutine("StartCountDown");

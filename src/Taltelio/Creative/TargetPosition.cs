@@ -8,27 +8,25 @@ namespace Taltelio.Creative
 		// Use this for initialization
 		void Start ()
 		{
-			updatePostion ();
+			updatePosition ();
 		}
 
 		// Update is called once per frame
 		void LateUpdate ()
 		{
 		
-			updatePostion ();
+			updatePosition ();
 
 		}
 
-		void updatePostion ()
+		void updatePosition ()
 		{
 		
 
 			if (PositionTarget == null) {
 				return;
 			}
-			Vector3 newPos = PositionTarget.transform.position;
-
-			this.transform.position = newPos;
+			this.transform.position = PositionTarget.transform.position;
 
 
 		}
