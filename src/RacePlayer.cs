@@ -7,7 +7,7 @@ using UnityExtensions;
 
 public class RacePlayer : MonoBehaviour
 {
-    RaceRecord role = new RaceRecord();
+    RaceRecord record = new RaceRecord();
 
     int currentInputIndex = 0;
     float sprintEnergyValue = 0;//当前冲刺体力
@@ -84,11 +84,11 @@ public class RacePlayer : MonoBehaviour
             return;
 
         currentFrame = frame;
-        var findIndex = role.inputs.FindIndex(currentInputIndex, i => i.frame == frame);
+        var findIndex = record.inputs.FindIndex(currentInputIndex, i => i.frame == frame);
         if (findIndex >= 0)
         {
             currentInputIndex = findIndex;
-            var input = role.inputs[currentInputIndex];
+            var input = record.inputs[currentInputIndex];
             VirtualInput(input.input);
         }
         else
@@ -271,7 +271,7 @@ public class RacePlayer : MonoBehaviour
     public void RaceFinish()
     {
         raceTime = currentFrame;
-        role.time = raceTime;
+        record.time = raceTime;
         raceState = RaceState.Finish;
         ChangePlayerStatus(AniStatus.RaceFinish, true);
         PlayAnimation("RaceFinish");
@@ -292,7 +292,7 @@ public class RacePlayer : MonoBehaviour
             var remainFrame = (int)((RaceController.Instance.posEnd - transform.position.z) / (setting.standardSpeed * RaceController.Instance.frameInterval));
             Debug.Log("remain Time" + remainFrame);
             raceTime = currentFrame + remainFrame;
-            role.time = raceTime;
+            record.time = raceTime;
             raceState = RaceState.Finish;
             ChangePlayerStatus(AniStatus.RaceFinish, true);
             PlayAnimation("RaceFinish");
@@ -305,7 +305,7 @@ public class RacePlayer : MonoBehaviour
     {
         try
         {
-            role = JsonUtility.FromJson<RaceRecord>(data);
+            record = JsonUtility.FromJson<RaceRecord>(data);
         }
         catch (System.Exception e)
         {
@@ -315,7 +315,7 @@ public class RacePlayer : MonoBehaviour
 
     public string SaveData()
     {
-        return JsonUtility.ToJson(role);
+        return JsonUtility.ToJson(record);
     }
 
     public void PlayAnimation(string name, float time = 0f)
@@ -619,7 +619,7 @@ public class RacePlayer : MonoBehaviour
 
     void RecordInput(int frame, VirtualInputType input)
     {
-        role.inputs.Add(new RaceInput() { frame = frame, input = input });
+        record.inputs.Add(new RaceInput() { frame = frame, input = input });
     }
 
     public void RecordSprint()
@@ -658,13 +658,13 @@ public class RacePlayer : MonoBehaviour
 
     public void SetRoleName(string name)
     {
-        role.roleName = name;
+        record.roleName = name;
         textName.text = name;
     }
 
     public string GetRoleName()
     {
-        return role.roleName;
+        return record.roleName;
     }
 
     public void ShowName(bool isShow)
@@ -694,17 +694,17 @@ public class RacePlayer : MonoBehaviour
 
         for (int i = 0; i < materials.Count; i++)
         {
-            var t = materials[i];
+            var material = materials[i];
             if (alpha < 1)
             {
-                var color = t.color;
+                var color = material.color;
                 color.a = alpha;
-                t.color = color;
-                t.RenderingModeTransparent1();
+                material.color = color;
+                material.RenderingModeTransparent1();
             }
             else
             {
-                t.RenderingModeOpaque();
+                material.RenderingModeOpaque();
             }
         }
 
