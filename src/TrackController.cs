@@ -94,17 +94,16 @@ public class TrackController : MyMonoBehaviour, ITrack {
     public void BuildRaceTrack() {
         RaceTrackPattern trackPattern = this.raceTrackPatterns[this.curRaceTrackPatternIndex];
         this.trackSections = GetComponentsInChildren<TrackSection>().ToList();
-        int num = trackPattern.pattern.Count;
-        while (this.trackSections.Count < num) {
-            TrackSection trackSection = Instantiate<TrackSection>(trackTemplate, base.transform);
-            this.trackSections.Add(trackSection);
+        int sectionCount = trackPattern.pattern.Count;
+        while (this.trackSections.Count < sectionCount) {
+            this.trackSections.Add(Instantiate<TrackSection>(trackTemplate, base.transform));
         }
-        while (this.trackSections.Count > num) {
-            Destroy(this.trackSections[num].gameObject);
-            this.trackSections.RemoveAt(num);
+        while (this.trackSections.Count > sectionCount) {
+            Destroy(this.trackSections[sectionCount].gameObject);
+            this.trackSections.RemoveAt(sectionCount);
         }
 
-        for (int i = 0; i < num; i++) {
+        for (int i = 0; i < sectionCount; i++) {
             //设置跑道片名字
             this.trackSections[i].name = "Track" + i;
             this.trackSections[i].trackPattern = this.GetTrackById(trackPattern.pattern[i]);
@@ -132,8 +131,7 @@ public class TrackController : MyMonoBehaviour, ITrack {
 
         trackSections = GetComponentsInChildren<TrackSection>().ToList();
         while (trackSections.Count < trackCount) {
-            TrackSection clone = Instantiate(trackTemplate, transform);
-            trackSections.Add(clone);
+            trackSections.Add(Instantiate(trackTemplate, transform));
         }
 
         for (int i = 0; i < trackSections.Count; i++) {
