@@ -57,13 +57,13 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
         GameManager.Instance.onCoefficientChanged += RefreshCoefficient;
         GameManager.Instance.onFunBuildingLevelUp += RefreshConstructionProgress;
         GameManager.Instance.onFoodBuildingLevelUp += RefreshConstructionProgress;
-        GameManager.Instance.onRedPointChanged += RefreshRedPiont;
+        GameManager.Instance.onRedPointChanged += RefreshRedPoint;
         GameManager.Instance.onParkChanged += RefreshParkProgress;
 
         musicBgOn.SetActive(GameManager.Instance.MusicBackground);
         musicEffectOn.SetActive(GameManager.Instance.MusicEffect);
 
-        RefreshRedPiont();
+        RefreshRedPoint();
         StartCoroutine(PlayGrowupAnimation());
         ChangeGrowUpImage();
     }
@@ -76,7 +76,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
         GameManager.Instance.onCoefficientChanged -= RefreshCoefficient;
         GameManager.Instance.onFunBuildingLevelUp -= RefreshConstructionProgress;
         GameManager.Instance.onFoodBuildingLevelUp -= RefreshConstructionProgress;
-        GameManager.Instance.onRedPointChanged -= RefreshRedPiont;
+        GameManager.Instance.onRedPointChanged -= RefreshRedPoint;
         GameManager.Instance.onParkChanged -= RefreshParkProgress;
 
         GameManager.Instance.isInFunGround = false;
@@ -326,7 +326,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
         RefreshParkProgress(park);
     }
 
-    void RefreshRedPiont()
+    void RefreshRedPoint()
     {
         growUpRedPoint.SetActive(GameManager.Instance.EquipRedPoint || GameManager.Instance.PetRedPoint);
     }
