@@ -85,7 +85,7 @@ public partial class GameManager {
             //进入场景启动Loading界面
             SwitchWrapper(GuiFrameID.LoadingFrameWrapper);
         }
-        SwithPlaygroundModel();
+        SwitchPlaygroundModel();
 
     }
 

@@ -1194,7 +1194,7 @@ public partial class GameManager : MonoBehaviour {
     /// </summary>
     public void SwitchPark() {
         // 更换模型
-        SwithPlaygroundModel();
+        SwitchPlaygroundModel();
         // Role重新赋值
         SwitchRole();
         playerCtrl.ChangePlayerStatus(AniStatus.Run, false);
@@ -1408,8 +1408,8 @@ public partial class GameManager : MonoBehaviour {
     }
 
     // 切换该游乐场模型切换后取消之前的监听以免更新获取旧对象控制器
-    public void SwithPlaygroundModel() {
-        GameObject point = parkCtrl.SwithPlaygroundModel((Park)CurPark);
+    public void SwitchPlaygroundModel() {
+        GameObject point = parkCtrl.SwitchPlaygroundModel((Park)CurPark);
         playgroundCtrl = point.GetComponent<PlaygroundController>();
     }
     #endregion

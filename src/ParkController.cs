@@ -126,7 +126,7 @@ public class ParkController
         return obj;
     }
 
-    public GameObject SwithPlaygroundModel(Park id)
+    public GameObject SwitchPlaygroundModel(Park id)
     {
         UnityEngine.Object.Destroy(CurModel);
         UnityEngine.Object obj = GetModelResource(id);
