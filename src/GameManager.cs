@@ -848,12 +848,12 @@ public partial class GameManager : MonoBehaviour {
 
     // 获取每日任务完成奖励
     public void GetMissionCompleteReward() {
-        List<Reward> reward = GetFinialMissionRewards();
+        List<Reward> reward = GetFinalMissionRewards();
         GetMissionReward(reward);
     }
 
     // 获取每日任务的最终额外奖励
-    public List< Reward> GetFinialMissionRewards() {
+    public List< Reward> GetFinalMissionRewards() {
         return missionCtrl.GetFinialMissionRewards();
     }
     #endregion

@@ -577,7 +577,7 @@ public class
     {
         missionCompleteRewardContentBg.SetActive(true);
 
-        List<Reward> rewards = GameManager.Instance.GetFinialMissionRewards();
+        List<Reward> rewards = GameManager.Instance.GetFinalMissionRewards();
         for (int i = 0; i < rewards.Count; i++)
         {
             missionCompleteRewardItemList[i].gameObject.SetActive(true);
