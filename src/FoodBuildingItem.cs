@@ -67,7 +67,7 @@ public class FoodBuildingItem : PlaygroundBuildingItem
         {
             GameManager.Instance.ShowCommonTip("Text_00153", false, delegate
              {
-                 ShopFrameWrapper.shopType = 1;
+                 ShopFrameWrapper.shopType = ShopType.Gold;
                  GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
              });
         }
@@ -75,7 +75,7 @@ public class FoodBuildingItem : PlaygroundBuildingItem
         {
             GameManager.Instance.ShowCommonTip("Text_00153", false, delegate
             {
-                ShopFrameWrapper.shopType = 3;
+                ShopFrameWrapper.shopType = ShopType.Furniture;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
             });
         }

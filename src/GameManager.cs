@@ -782,7 +782,7 @@ public partial class GameManager : MonoBehaviour {
                 SwitchWrapper(GuiFrameID.PrepareFrameWrapper);
                 break;
             case 5:
-                ShopFrameWrapper.shopType = 3;
+                ShopFrameWrapper.shopType = ShopType.Furniture;
                 SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
             case 6:

@@ -172,12 +172,12 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
         {
             case "DiamondDetailBg":
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
-                ShopFrameWrapper.shopType = 0;
+                ShopFrameWrapper.shopType = ShopType.Diamond;
                 break;
 
             case "GoldDetailBg":
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
-                ShopFrameWrapper.shopType = 1;
+                ShopFrameWrapper.shopType = ShopType.Gold;
                 break;
 
             case "GrowUpImg":
@@ -186,12 +186,12 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
                 break;
 
             case "ShopImg":
-                ShopFrameWrapper.shopType = 3;
+                ShopFrameWrapper.shopType = ShopType.Furniture;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
 
             case "BrickDetailBg":
-                ShopFrameWrapper.shopType = 3;
+                ShopFrameWrapper.shopType = ShopType.Furniture;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
 
