@@ -1155,7 +1155,7 @@ public partial class GameManager : MonoBehaviour {
     // 游乐场存在3块
     public bool IsUnlockPark(Park parkId) {
         int index = (int)parkId;
-        if ((int)parkId == 0) {
+        if (parkId == Park.Park0) {
             return true;
         }
         float per = GetParkProgress(index - 1);
