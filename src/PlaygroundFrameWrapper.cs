@@ -166,7 +166,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
     {
         base.OnButtonClick(btn);
 
-        bool flag = false;
+        bool isBackMusic = false;
 
         switch (btn.name)
         {
@@ -198,7 +198,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
             case "CloseSetUp":
                 setUpContentBg.SetActive(false);
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isBackMusic = true;
                 break;
 
             case "SetupImg":
@@ -242,10 +242,10 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
                 }
                 isLock = true;
 
-                Mask m = GetComponent<Mask>();
-                if (m)
+                Mask mask = GetComponent<Mask>();
+                if (mask)
                 {
-                    m.enabled = true;
+                    mask.enabled = true;
                 }
 
                 Image image = GetComponent<Image>();
@@ -256,7 +256,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
 
                 GameManager.Instance.SwitchToStartStatus();
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isBackMusic = true;
                 break;
 
             case "BuildingImgBg":
@@ -270,7 +270,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
             case "CloseInstruction":
                 instructionContentBg.SetActive(false);
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isBackMusic = true;
                 break;
 
             default:
@@ -278,7 +278,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
                 break;
         }
 
-        if (!flag)
+        if (!isBackMusic)
         {
             GameManager.Instance.PlaySound(AudioID.ClickButton);
         }
@@ -315,9 +315,9 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
 
     void RefreshParkProgress(int park)
     {
-        float process = GameManager.Instance.GetParkProgress(park);
+        float progress = GameManager.Instance.GetParkProgress(park);
 
-        constructionProgressBar.offsetMax = new Vector2(initOffsetMax.x * process, initOffsetMax.y);
+        constructionProgressBar.offsetMax = new Vector2(initOffsetMax.x * progress, initOffsetMax.y);
     }
 
     void RefreshConstructionProgress(int index = -1)
