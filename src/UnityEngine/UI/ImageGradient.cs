@@ -183,11 +183,11 @@ namespace UnityEngine.UI
         private UIVertex GetUIVertex(Vector2 point, Color color0, Vector2 uv)
         {
             //四边形的顶点
-            UIVertex up_left = new UIVertex();
-            up_left.position = point + transform.rectTransform().rect.center;
-            up_left.color = color0;
-            up_left.uv0 = uv;
-            return up_left;
+            UIVertex vertex = new UIVertex();
+            vertex.position = point + transform.rectTransform().rect.center;
+            vertex.color = color0;
+            vertex.uv0 = uv;
+            return vertex;
         }
     }
 }
