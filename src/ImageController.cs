@@ -30,12 +30,12 @@ public class ImageController
 	{
 		// Looks in Image/<language>/<index> first, then Image/Common/<index>; the sprite is taken
 		// from the SpriteRenderer on the loaded prefab.
-		GameObject sr=Resources.Load<GameObject>(string.Format(path,lID,index));
-		if (!sr) {
-			sr=Resources.Load<GameObject>("Image/Common/" + index);
+		GameObject prefab=Resources.Load<GameObject>(string.Format(path,lID,index));
+		if (!prefab) {
+			prefab=Resources.Load<GameObject>("Image/Common/" + index);
 		}
-		if (sr) {
-			return sr.GetComponent<SpriteRenderer>().sprite;
+		if (prefab) {
+			return prefab.GetComponent<SpriteRenderer>().sprite;
 		}		
 		return null;
 	}		
