@@ -61,7 +61,6 @@ public class CameraController {
         model.transform.position = Vector3.zero;
         model.transform.localScale = initScale;
         float moveTime = 1f;
-        moveTime = 1f;
         while (moveTime > 0f) {
             moveTime -= Time.deltaTime;
             cameraTransform.transform.position = Vector3.MoveTowards(cameraTransform.transform.position, playgroundStartPos, 55 * 0.5f * Time.deltaTime);

@@ -25,8 +25,7 @@ public class SceneFlash : MonoBehaviour
         {
             time -= Time.deltaTime;
 
-            float value = 0;
-            value = Mathf.Clamp01(time / 2);
+            float value = Mathf.Clamp01(time / 2);
 
             for (int i = 0; i < images.Length; i++)
             {
