@@ -337,10 +337,8 @@ public partial class GameManager : MonoBehaviour {
     /// 初始化玩家换装信息
     /// </summary>
     public void InitRoleData() {
-        List<CurEquipInfo> infos = userCtrl.GetAllCurEquipInfo();
-        equipCtrl.InitEquipData(infos);
-        List<CurPetInfo> petInfo = userCtrl.GetAllCurPetInfo();
-        petCtrl.InitPetData(petInfo);
+        equipCtrl.InitEquipData(userCtrl.GetAllCurEquipInfo());
+        petCtrl.InitPetData(userCtrl.GetAllCurPetInfo());
     }
 
     /// <summary>
@@ -462,8 +460,7 @@ public partial class GameManager : MonoBehaviour {
 
     // 初始化文字内容
     public void InitText(Text text, string index) {
-        Font font = GetFont();
-        text.font = font;
+        text.font = GetFont();
         text.text = GetLanguage(index);
     }
 
@@ -848,8 +845,7 @@ public partial class GameManager : MonoBehaviour {
 
     // 获取每日任务完成奖励
     public void GetMissionCompleteReward() {
-        List<Reward> reward = GetFinalMissionRewards();
-        GetMissionReward(reward);
+        GetMissionReward(GetFinalMissionRewards());
     }
 
     // 获取每日任务的最终额外奖励
@@ -1004,8 +1000,7 @@ public partial class GameManager : MonoBehaviour {
     }
     // 获取免费宝箱奖励
     public void GetFreeBoxRewards() {
-        List<int> time = timeCtrl.GetTimeList(false);
-        shopCtrl.SetFreeBoxRewardTime(time);
+        shopCtrl.SetFreeBoxRewardTime(timeCtrl.GetTimeList(false));
         shopCtrl.SetFreeBoxAdv(false);
         List<Reward> rewards = shopCtrl.GetFreeBoxRewards();
         for (int i = 0; i < rewards.Count; i++) {
@@ -1040,8 +1035,7 @@ public partial class GameManager : MonoBehaviour {
 
     // 打开无尽宝箱
     public void OpenEndlessBox(int index) {
-        DateTime currentTime = GetTime(false);
-        shopCtrl.OpenEndlessBox(index, currentTime);
+        shopCtrl.OpenEndlessBox(index, GetTime(false));
         if (onShopInfoChanged != null) { onShopInfoChanged(); }
     }
 
