@@ -23,8 +23,7 @@ public class PlaygroundBuildingItem : MonoBehaviour
 
     public Way GetRandomWay()
     {
-        int index = UnityEngine.Random.Range(0, ways.Count);
-        return ways[index];
+        return ways[UnityEngine.Random.Range(0, ways.Count)];
     }
 
     protected void PlayEffect(string index)

@@ -58,8 +58,7 @@ public class PlaygroundController : MonoBehaviour
         GameManager.Instance.onShopInfoChanged += RefreshBuildingPrice;
         StartCoroutine(InitPark());
 
-        Vector4 offset = Vector4.zero;
-        Shader.SetGlobalVector("_QOffset", offset);
+        Shader.SetGlobalVector("_QOffset", Vector4.zero);
         collider = GetComponent<BoxCollider>();
         Debug.Log("isInFunGround ===>" + GameManager.Instance.isInFunGround);
         ChangeIsAllowDrag(GameManager.Instance.isInFunGround);

@@ -322,8 +322,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
 
     void RefreshConstructionProgress(int index = -1)
     {
-        int park = GameManager.Instance.CurPark;
-        RefreshParkProgress(park);
+        RefreshParkProgress(GameManager.Instance.CurPark);
     }
 
     void RefreshRedPoint()

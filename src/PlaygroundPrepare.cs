@@ -9,8 +9,7 @@ public class PlaygroundPrepare : StateMachineBehaviour
     private readonly int playgroundTime_Hash = Animator.StringToHash("PlaygroundTime");
     private readonly int playgroundState_Hash = Animator.StringToHash("PlaygroundState");
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
-        int state = Random.Range(0, 2);
-        animator.SetInteger(playgroundState_Hash, state);
+        animator.SetInteger(playgroundState_Hash, Random.Range(0, 2));
         animator.SetFloat(playgroundTime_Hash, -1.0f);
     }
 }
