@@ -35,7 +35,7 @@ public class PlaygroundBuildingItem : MonoBehaviour
             return;
         }
 
-        obj = Instantiate(obj, transform) as GameObject;
+        obj = Instantiate(obj, transform);
         if (obj)
         {
             float scaleX = GameManager.Instance.PlaygroundCtrl.transform.localScale.x * 2;
