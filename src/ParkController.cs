@@ -16,14 +16,14 @@ public class ParkController
 
     List<ParkBuildingInfo> funBuildingInfoList;
     List<ParkBuildingInfo> foodBuildingInfoList;
-    Dictionary<Park, UnityEngine.Object> frameResourceDict;
+    Dictionary<Park, UnityEngine.Object> modelResourceDict;
 
     /// <summary>
     /// Prevent create object
     /// </summary>
     private ParkController()
     {
-        frameResourceDict = new Dictionary<Park, UnityEngine.Object>();
+        modelResourceDict = new Dictionary<Park, UnityEngine.Object>();
     }
 
     public static ParkController Instance
@@ -113,14 +113,14 @@ public class ParkController
         UnityEngine.Object obj = null;
 
         //load object
-        if (frameResourceDict.ContainsKey(id))
+        if (modelResourceDict.ContainsKey(id))
         {
-            obj = frameResourceDict[id];
+            obj = modelResourceDict[id];
         }
         else
         {
             obj = Resources.Load(string.Format(playgroundDir, id, id));
-            frameResourceDict.Add(id, obj);
+            modelResourceDict.Add(id, obj);
         }
 
         return obj;
