@@ -337,10 +337,8 @@ public partial class GameManager : MonoBehaviour {
     /// 初始化玩家换装信息
     /// </summary>
     public void InitRoleData() {
-        List<CurEquipInfo> infos = userCtrl.GetAllCurEquipInfo();
-        equipCtrl.InitEquipData(infos);
-        List<CurPetInfo> petInfo = userCtrl.GetAllCurPetInfo();
-        petCtrl.InitPetData(petInfo);
+        equipCtrl.InitEquipData(userCtrl.GetAllCurEquipInfo());
+        petCtrl.InitPetData(userCtrl.GetAllCurPetInfo());
     }
 
     /// <summary>
@@ -462,8 +460,7 @@ public partial class GameManager : MonoBehaviour {
 
     // 初始化文字内容
     public void InitText(Text text, string index) {
-        Font font = GetFont();
-        text.font = font;
+        text.font = GetFont();
         text.text = GetLanguage(index);
     }
 
@@ -782,7 +779,7 @@ public partial class GameManager : MonoBehaviour {
                 SwitchWrapper(GuiFrameID.PrepareFrameWrapper);
                 break;
             case 5:
-                ShopFrameWrapper.shopType = 3;
+                ShopFrameWrapper.shopType = ShopType.Furniture;
                 SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
             case 6:
@@ -848,12 +845,11 @@ public partial class GameManager : MonoBehaviour {
 
     // 获取每日任务完成奖励
     public void GetMissionCompleteReward() {
-        List<Reward> reward = GetFinialMissionRewards();
-        GetMissionReward(reward);
+        GetMissionReward(GetFinalMissionRewards());
     }
 
     // 获取每日任务的最终额外奖励
-    public List< Reward> GetFinialMissionRewards() {
+    public List< Reward> GetFinalMissionRewards() {
         return missionCtrl.GetFinalMissionRewards();
     }
     #endregion
@@ -1004,8 +1000,7 @@ public partial class GameManager : MonoBehaviour {
     }
     // 获取免费宝箱奖励
     public void GetFreeBoxRewards() {
-        List<int> time = timeCtrl.GetTimeList(false);
-        shopCtrl.SetFreeBoxRewardTime(time);
+        shopCtrl.SetFreeBoxRewardTime(timeCtrl.GetTimeList(false));
         shopCtrl.SetFreeBoxAdv(false);
         List<Reward> rewards = shopCtrl.GetFreeBoxRewards();
         for (int i = 0; i < rewards.Count; i++) {
@@ -1040,8 +1035,7 @@ public partial class GameManager : MonoBehaviour {
 
     // 打开无尽宝箱
     public void OpenEndlessBox(int index) {
-        DateTime currentTime = GetTime(false);
-        shopCtrl.OpenEndlessBox(index, currentTime);
+        shopCtrl.OpenEndlessBox(index, GetTime(false));
         if (onShopInfoChanged != null) { onShopInfoChanged(); }
     }
 
@@ -1155,7 +1149,7 @@ public partial class GameManager : MonoBehaviour {
     // 游乐场存在3块
     public bool IsUnlockPark(Park parkId) {
         int index = (int)parkId;
-        if ((int)parkId == 0) {
+        if (parkId == Park.Park0) {
             return true;
         }
         float per = GetParkProgress(index - 1);
@@ -1194,7 +1188,7 @@ public partial class GameManager : MonoBehaviour {
     /// </summary>
     public void SwitchPark() {
         // 更换模型
-        SwithPlaygroundModel();
+        SwitchPlaygroundModel();
         // Role重新赋值
         SwitchRole();
         playerCtrl.ChangePlayerStatus(AniStatus.Run, false);
@@ -1408,8 +1402,8 @@ public partial class GameManager : MonoBehaviour {
     }
 
     // 切换该游乐场模型切换后取消之前的监听以免更新获取旧对象控制器
-    public void SwithPlaygroundModel() {
-        GameObject point = parkCtrl.SwithPlaygroundModel((Park)CurPark);
+    public void SwitchPlaygroundModel() {
+        GameObject point = parkCtrl.SwitchPlaygroundModel((Park)CurPark);
         playgroundCtrl = point.GetComponent<PlaygroundController>();
     }
     #endregion

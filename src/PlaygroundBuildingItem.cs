@@ -23,8 +23,7 @@ public class PlaygroundBuildingItem : MonoBehaviour
 
     public Way GetRandomWay()
     {
-        int index = UnityEngine.Random.Range(0, ways.Count);
-        return ways[index];
+        return ways[UnityEngine.Random.Range(0, ways.Count)];
     }
 
     protected void PlayEffect(string index)
@@ -36,7 +35,7 @@ public class PlaygroundBuildingItem : MonoBehaviour
             return;
         }
 
-        obj = Instantiate(obj, transform) as GameObject;
+        obj = Instantiate(obj, transform);
         if (obj)
         {
             float scaleX = GameManager.Instance.PlaygroundCtrl.transform.localScale.x * 2;

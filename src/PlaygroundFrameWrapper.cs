@@ -57,13 +57,13 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
         GameManager.Instance.onCoefficientChanged += RefreshCoefficient;
         GameManager.Instance.onFunBuildingLevelUp += RefreshConstructionProgress;
         GameManager.Instance.onFoodBuildingLevelUp += RefreshConstructionProgress;
-        GameManager.Instance.onRedPointChanged += RefreshRedPiont;
+        GameManager.Instance.onRedPointChanged += RefreshRedPoint;
         GameManager.Instance.onParkChanged += RefreshParkProgress;
 
         musicBgOn.SetActive(GameManager.Instance.MusicBackground);
         musicEffectOn.SetActive(GameManager.Instance.MusicEffect);
 
-        RefreshRedPiont();
+        RefreshRedPoint();
         StartCoroutine(PlayGrowupAnimation());
         ChangeGrowUpImage();
     }
@@ -76,7 +76,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
         GameManager.Instance.onCoefficientChanged -= RefreshCoefficient;
         GameManager.Instance.onFunBuildingLevelUp -= RefreshConstructionProgress;
         GameManager.Instance.onFoodBuildingLevelUp -= RefreshConstructionProgress;
-        GameManager.Instance.onRedPointChanged -= RefreshRedPiont;
+        GameManager.Instance.onRedPointChanged -= RefreshRedPoint;
         GameManager.Instance.onParkChanged -= RefreshParkProgress;
 
         GameManager.Instance.isInFunGround = false;
@@ -166,18 +166,18 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
     {
         base.OnButtonClick(btn);
 
-        bool flag = false;
+        bool isBackMusic = false;
 
         switch (btn.name)
         {
             case "DiamondDetailBg":
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
-                ShopFrameWrapper.shopType = 0;
+                ShopFrameWrapper.shopType = ShopType.Diamond;
                 break;
 
             case "GoldDetailBg":
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
-                ShopFrameWrapper.shopType = 1;
+                ShopFrameWrapper.shopType = ShopType.Gold;
                 break;
 
             case "GrowUpImg":
@@ -186,19 +186,19 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
                 break;
 
             case "ShopImg":
-                ShopFrameWrapper.shopType = 3;
+                ShopFrameWrapper.shopType = ShopType.Furniture;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
 
             case "BrickDetailBg":
-                ShopFrameWrapper.shopType = 3;
+                ShopFrameWrapper.shopType = ShopType.Furniture;
                 GameManager.Instance.SwitchWrapper(GuiFrameID.ShopFrameWrapper);
                 break;
 
             case "CloseSetUp":
                 setUpContentBg.SetActive(false);
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isBackMusic = true;
                 break;
 
             case "SetupImg":
@@ -242,10 +242,10 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
                 }
                 isLock = true;
 
-                Mask m = GetComponent<Mask>();
-                if (m)
+                Mask mask = GetComponent<Mask>();
+                if (mask)
                 {
-                    m.enabled = true;
+                    mask.enabled = true;
                 }
 
                 Image image = GetComponent<Image>();
@@ -256,7 +256,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
 
                 GameManager.Instance.SwitchToStartStatus();
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isBackMusic = true;
                 break;
 
             case "BuildingImgBg":
@@ -270,7 +270,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
             case "CloseInstruction":
                 instructionContentBg.SetActive(false);
                 GameManager.Instance.PlaySound(AudioID.Back);
-                flag = true;
+                isBackMusic = true;
                 break;
 
             default:
@@ -278,7 +278,7 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
                 break;
         }
 
-        if (!flag)
+        if (!isBackMusic)
         {
             GameManager.Instance.PlaySound(AudioID.ClickButton);
         }
@@ -315,18 +315,17 @@ public class PlaygroundFrameWrapper : GuiFrameWrapper
 
     void RefreshParkProgress(int park)
     {
-        float process = GameManager.Instance.GetParkProgress(park);
+        float progress = GameManager.Instance.GetParkProgress(park);
 
-        constructionProgressBar.offsetMax = new Vector2(initOffsetMax.x * process, initOffsetMax.y);
+        constructionProgressBar.offsetMax = new Vector2(initOffsetMax.x * progress, initOffsetMax.y);
     }
 
     void RefreshConstructionProgress(int index = -1)
     {
-        int park = GameManager.Instance.CurPark;
-        RefreshParkProgress(park);
+        RefreshParkProgress(GameManager.Instance.CurPark);
     }
 
-    void RefreshRedPiont()
+    void RefreshRedPoint()
     {
         growUpRedPoint.SetActive(GameManager.Instance.EquipRedPoint || GameManager.Instance.PetRedPoint);
     }
