@@ -209,29 +209,29 @@ public class PetController
             return;
         }
 
-        char[] spl = { '\r', '\n' };
-        string[] str = txt.text.Split(spl, System.StringSplitOptions.RemoveEmptyEntries);
-        for (int i = 1; i < str.Length; i++)
+        char[] lineBreaks = { '\r', '\n' };
+        string[] lines = txt.text.Split(lineBreaks, System.StringSplitOptions.RemoveEmptyEntries);
+        for (int i = 1; i < lines.Length; i++)
         {
-            string[] _str = str[i].Split(',');
+            string[] cells = lines[i].Split(',');
 
             PetInfo info = new PetInfo();
-            info.id = int.Parse(_str[0]);
-            info.petID = int.Parse(_str[1]);
-            info.name = _str[2];
-            info.summary = _str[3];
-            info.price = int.Parse(_str[4]);
+            info.id = int.Parse(cells[0]);
+            info.petID = int.Parse(cells[1]);
+            info.name = cells[2];
+            info.summary = cells[3];
+            info.price = int.Parse(cells[4]);
 
-            for (int j = 5; j < _str.Length; j += 3)
+            for (int j = 5; j < cells.Length; j += 3)
             {
-                int skillID = int.Parse(_str[j]);
+                int skillID = int.Parse(cells[j]);
                 if (skillID < 0)
                     continue;
 
                 PetSkillInfo skillInfo = new PetSkillInfo();
                 skillInfo.id = (ItemClipID)skillID;
-                skillInfo.curLevel = int.Parse(_str[j + 1]);
-                skillInfo.maxLevel = int.Parse(_str[j + 2]);
+                skillInfo.curLevel = int.Parse(cells[j + 1]);
+                skillInfo.maxLevel = int.Parse(cells[j + 2]);
 
                 info.skillInfoList.Add(skillInfo);
             }
@@ -255,19 +255,19 @@ public class PetController
             return;
         }
 
-        char[] spl = { '\r', '\n' };
-        string[] str = txt.text.Split(spl, System.StringSplitOptions.RemoveEmptyEntries);
-        for (int i = 1; i < str.Length; i++)
+        char[] lineBreaks = { '\r', '\n' };
+        string[] lines = txt.text.Split(lineBreaks, System.StringSplitOptions.RemoveEmptyEntries);
+        for (int i = 1; i < lines.Length; i++)
         {
-            string[] _str = str[i].Split(',');
+            string[] cells = lines[i].Split(',');
 
             List<float> level = new List<float>();
-            level.Add(int.Parse(_str[1]));
-            level.Add(int.Parse(_str[2]));
-            level.Add(int.Parse(_str[3]));
-            level.Add(int.Parse(_str[4]));
-            level.Add(int.Parse(_str[5]));
-            level.Add(int.Parse(_str[6]));
+            level.Add(int.Parse(cells[1]));
+            level.Add(int.Parse(cells[2]));
+            level.Add(int.Parse(cells[3]));
+            level.Add(int.Parse(cells[4]));
+            level.Add(int.Parse(cells[5]));
+            level.Add(int.Parse(cells[6]));
 
             petSkillInfoList.Add(level);
         }
@@ -288,19 +288,19 @@ public class PetController
             return;
         }
 
-        char[] spl = { '\r', '\n' };
-        string[] str = txt.text.Split(spl, System.StringSplitOptions.RemoveEmptyEntries);
-        for (int i = 1; i < str.Length; i++)
+        char[] lineBreaks = { '\r', '\n' };
+        string[] lines = txt.text.Split(lineBreaks, System.StringSplitOptions.RemoveEmptyEntries);
+        for (int i = 1; i < lines.Length; i++)
         {
-            string[] _str = str[i].Split(',');
+            string[] cells = lines[i].Split(',');
 
             PetLotteryReward reward = new PetLotteryReward();
-            reward.id = int.Parse(_str[0]);
-            reward.rewardID = int.Parse(_str[1]);
-            reward.rewardFreeCount = int.Parse(_str[2]);
-            reward.rewardPayCount = int.Parse(_str[3]);
-            reward.freeWeight = float.Parse(_str[4]);
-            reward.payWeight = float.Parse(_str[5]);
+            reward.id = int.Parse(cells[0]);
+            reward.rewardID = int.Parse(cells[1]);
+            reward.rewardFreeCount = int.Parse(cells[2]);
+            reward.rewardPayCount = int.Parse(cells[3]);
+            reward.freeWeight = float.Parse(cells[4]);
+            reward.payWeight = float.Parse(cells[5]);
 
             petLotteryRewardList.Add(reward);
         }
