@@ -191,15 +191,15 @@ public class PrepareFrameWrapper : GuiFrameWrapper
     {
         for (int i = 0; i < propToggleList.Count; i++)
         {
-            Text tx = CommonTool.GetComponentContainsName<Text>(propToggleList[i].gameObject, "Count_Text");
+            Text count = CommonTool.GetComponentContainsName<Text>(propToggleList[i].gameObject, "Count_Text");
             Text price = CommonTool.GetComponentContainsName<Text>(propToggleList[i].gameObject, "Price_Text");
             GameObject mask = CommonTool.GetGameObjectContainsName(propToggleList[i].gameObject, "Mask");
 
             int totalCount = GameManager.Instance.GetTotalPropCount(i);
-            if (tx)
+            if (count)
             {
-                GameManager.Instance.InitText(tx, "Text_00013");
-                tx.text = string.Format(tx.text, totalCount - tempCount[i]);
+                GameManager.Instance.InitText(count, "Text_00013");
+                count.text = string.Format(count.text, totalCount - tempCount[i]);
             }
 
             int curCost = GameManager.Instance.GetPropInfo(i).cost;
