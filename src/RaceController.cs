@@ -197,8 +197,7 @@ public class RaceController : MonoBehaviour
                 }
             }
             if (i > 0) {
-                string str = GameManager.Instance.GetLanguage("Text_00165");
-                racer.SetRoleName(str + UnityEngine.Random.Range(1000, 9999));
+                racer.SetRoleName(GameManager.Instance.GetLanguage("Text_00165") + UnityEngine.Random.Range(1000, 9999));
                 racer.SetTransparent(0.25f);
             }
             racer.RaceReady();
