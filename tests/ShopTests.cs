@@ -288,7 +288,11 @@ namespace Runner.Tests
             WinBox();
             ReopenTreasureTab(game);
             game.Do("tap EndlessBoxItem_0", "wait 10");
-            // A refresh of the tab while the box opens (the free box's ad) leaves one countdown.
+            // A refresh of the tab while the box opens (the free box's ad) leaves one countdown. The
+            // ad is tapped just as the clock turns a second, so the countdown that its refresh
+            // starts runs in step with the clock however long the login took.
+            var second = GameManager.Instance.GetTime();
+            game.Until(() => GameManager.Instance.GetTime() != second);
             game.Do("tap FreeBoxAdvBtn", "wait 10");
             double shown = TimeSpan.Parse(Game.Value(game.Screen(), "EndlessBox0_Time")).TotalSeconds;
             Assert.InRange(shown - ClockRemain(0), -1.5, 1.5);
